@@ -1,0 +1,21 @@
+using UnityEngine;
+using System.Collections.Generic;
+using MiniJSON;
+
+public class AndroidTools {
+	
+	private static string TAG = "BrarozoServices: ";
+
+    #region JSON SERIALIZATION
+    public static string dataToJson(Dictionary<string, object> data){
+        string serializedData = Json.Serialize(data);
+        return serializedData;
+    }
+
+    public static Dictionary<string, object> dataFromJson(string json){
+        // The direct cast throws InvalidCastException when the JSON's top level is not an object.
+        Dictionary<string, object> dict = (Dictionary<string, object>)Json.Deserialize(json);
+        return dict;
+    }
+    #endregion
+}
