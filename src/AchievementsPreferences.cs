@@ -286,3 +286,48 @@ public class AchievementsPreferences : Singleton<AchievementsPreferences>
 		return true;
 	}
 }
+
+/// <summary>
+/// Saved as a number in SaveData.achievementsStates: append new values only.
+/// </summary>
+public enum AchievementState
+{
+	locked,
+	unlocked,
+	claimed,
+	active,
+}
+
+/// <summary>
+/// Values run 0, 1, 2... without gaps (the cache is indexed by them); count stays last.
+/// </summary>
+public enum AchievementType
+{
+	fuelUpgrade,
+	slowCops,
+	coinUpgrade,
+	cisternColliderUpgrade,
+	paintRequirements,
+	policeTrigger,
+	unlockCopFreezer,
+	unlockCopTime,
+	unlockMicromachine,
+	unlockBrushUP,
+	unlockSuperSwitch,
+	unlockMagnet,
+	unlockTurbo,
+	unlockInvisibility,
+	copFreezerTime,
+	copTimeTime,
+	micromachineTime,
+	brushUpTime,
+	superSwitchTime,
+	magnetTime,
+	turboTime,
+	micromachineSizeBonus,
+	brushUPSizeBonus,
+	magnetSizeBonus,
+	invisibilityTime,
+	lastSaveFuelBonus,
+	count,
+}

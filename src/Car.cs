@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Extensions;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

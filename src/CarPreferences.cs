@@ -488,3 +488,14 @@ public class CarSaleManager
 		return Mathf.RoundToInt(Singleton<GameSettings>.Instance.CarPreferences.carSettings[carIndex].coinPrice * 0.5f);
 	}
 }
+
+/// <summary>
+/// Saved as a number: locked (0) is what a newly added car gets.
+/// </summary>
+public enum CarState
+{
+	locked,
+	unlocked,
+	earlyAccess,
+	bought,
+}

@@ -139,3 +139,9 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 		Time = DateTime.UtcNow.AddMinutes((int)waitTime * 60);
 	}
 }
+
+public enum DailyTaskRewardType
+{
+	Coins,
+	Blueprints,
+}

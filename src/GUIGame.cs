@@ -478,7 +478,7 @@ public class GUIGame : MonoBehaviour
         // rewarded milestone hides its marker.
         for (int i = 0; i < levelSet.rewards.Length; i++)
         {
-            LevelReward rew = levelSet.rewards[i];
+            RewardStruct rew = levelSet.rewards[i];
             if (rew.isRewarded == true)
             {
                 paintLinesRectTransform[i].gameObject.SetActive(false);

@@ -63,7 +63,7 @@ public class GameSettings : Singleton<GameSettings> {
 
         CheckBattery();
 
-        if (Singleton<Tutorial>.Instance.State == TutorialState.Done || Singleton<Tutorial>.Instance.State == TutorialState.GoToMainMenu) {
+        if (Singleton<Tutorial>.Instance.State == TutorialState.Done || Singleton<Tutorial>.Instance.State == TutorialState.GoToMainMenu || Singleton<Tutorial>.Instance.State == TutorialState.FirstTime) {
             Singleton<UiLoader>.Instance.LoadMenu(UiManagerMenu.Screens.MainMenu);
         }
         else if (Singleton<Tutorial>.Instance.State == TutorialState.NotStarted) {
@@ -458,9 +458,9 @@ public class GameSettings : Singleton<GameSettings> {
 
             ResetTryOldLevelsNotification();
 
-            SaveAll();
-
             Singleton<Tutorial>.Instance.FirstStart();
+
+            SaveAll();
         }
         else {
             data = Serializer.DeserializeObject<SaveData>(dataString);

@@ -128,3 +128,138 @@ public class LevelSettings {
         return allowedPowerUps;
     }
 }
+
+public enum Rewards {
+    none,
+    Coins,
+    EnergyIncrease,
+    EnergyRefill,
+    FreeCar,
+    FreeSave,
+    PercentualCoinBonus,
+    UnlockCarPrice,
+    UnlockMap,
+    Blueprint,
+}
+
+/// <summary>
+/// Saved as a number in SL_Level.state: append new values only.
+/// </summary>
+public enum LevelState {
+    locked,
+    unlocked,
+}
+
+public enum LevelSizeType {
+    Small,
+    ExtraSmall,
+    Medium,
+    Large,
+    ExtraLarge,
+}
+
+/// <summary>
+/// The eight power-ups are 0..7; Count marks "none".
+/// </summary>
+public enum PowerUpType {
+    BrushUP,
+    CashOMagnet,
+    CopFreezer,
+    CopTime,
+    Invisible,
+    Micromachine,
+    SuperSwitch,
+    Turbo,
+    Count,
+}
+
+/// <summary>
+/// The levels and their progress. Registers itself with GameSettings, which calls FirstStart, Save and Load.
+/// </summary>
+public class LevelPreferences : MonoBehaviour {
+    public List<LevelSettings> levelSettings = new List<LevelSettings>();
+
+    public int levelSettingsCount {
+        get { return levelSettings.Count; }
+    }
+
+    /// <summary>
+    /// Stored in the save data, so the selected level persists without a separate Save call.
+    /// </summary>
+    public int selectedLevelIndex {
+        get { return (int)Singleton<GameSettings>.Instance.data.selectedLevelIndex; }
+        set { Singleton<GameSettings>.Instance.data.selectedLevelIndex = value; }
+    }
+
+    public LevelSettings CurrentLevel {
+        get { return levelSettings[selectedLevelIndex]; }
+    }
+
+    void Awake() {
+        Singleton<GameSettings>.Instance.LevelPreferences = this;
+    }
+
+    public void FirstStart() {
+        levelSettings[0].state = LevelState.unlocked;
+    }
+
+    public void Save() {
+        SaveData data = Singleton<GameSettings>.Instance.data;
+        CheckArray(data);
+        for (int i = 0; i < levelSettings.Count; i++) {
+            LevelSettings level = levelSettings[i];
+            data.levels[i].state = level.state;
+            data.levels[i].percentCompleted = level.percentCompleted;
+            data.levels[i].playedCount = level.playedCount;
+            if (data.levels[i].isRewarded == null || data.levels[i].isRewarded.Length < level.rewards.Length)
+                data.levels[i].isRewarded = new bool[level.rewards.Length];
+            if (data.levels[i].rewardingAnimation == null || data.levels[i].rewardingAnimation.Length < level.rewards.Length)
+                data.levels[i].rewardingAnimation = new bool[level.rewards.Length];
+            for (int j = 0; j < level.rewards.Length; j++) {
+                data.levels[i].isRewarded[j] = level.rewards[j].isRewarded;
+                data.levels[i].rewardingAnimation[j] = level.rewards[j].rewardingAnimation;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Levels added since the save keep their inspector values.
+    /// </summary>
+    public void Load() {
+        SaveData data = Singleton<GameSettings>.Instance.data;
+        int savedCount = data.levels == null ? 0 : data.levels.Length;
+        CheckArray(data);
+        for (int i = 0; i < savedCount && i < levelSettings.Count; i++) {
+            LevelSettings level = levelSettings[i];
+            SL_Level saved = data.levels[i];
+            level.state = saved.state;
+            level.percentCompleted = saved.percentCompleted;
+            level.playedCount = saved.playedCount;
+            for (int j = 0; j < level.rewards.Length; j++) {
+                if (saved.isRewarded != null && j < saved.isRewarded.Length)
+                    level.rewards[j].isRewarded = saved.isRewarded[j];
+                if (saved.rewardingAnimation != null && j < saved.rewardingAnimation.Length)
+                    level.rewards[j].rewardingAnimation = saved.rewardingAnimation[j];
+            }
+        }
+    }
+
+    /// <summary>
+    /// Unlocks the first locked level.
+    /// </summary>
+    public void BuyMap() {
+        for (int i = 0; i < levelSettings.Count; i++) {
+            if (levelSettings[i].state == LevelState.locked) {
+                levelSettings[i].state = LevelState.unlocked;
+                return;
+            }
+        }
+    }
+
+    void CheckArray(SaveData data) {
+        if (data.levels == null)
+            data.levels = new SL_Level[0];
+        if (data.levels.Length < levelSettings.Count)
+            Array.Resize(ref data.levels, levelSettings.Count);
+    }
+}

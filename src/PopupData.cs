@@ -43,3 +43,18 @@ public struct PopupData
         this.carIndex = carIndex;
     }
 }
+
+public enum PopupType
+{
+    Simple,
+    DailyBonus,
+    EnergyRefill,
+    InAppConfirm,
+    RateApp,
+    UnlockItem,
+    InApp1Sale,
+    LeavingCarSale,
+    iCloud,
+    FreeCar,
+    LastSave,
+}

@@ -118,3 +118,63 @@ public class SaveData
 	public bool showedFreeCarLevel10;
 	public bool unlimitedBatteries;
 }
+
+[Serializable]
+public struct SL_Level
+{
+	public LevelState state;
+	public float percentCompleted;
+	public int playedCount;
+	public bool[] isRewarded;
+	public bool[] rewardingAnimation;
+}
+
+[Serializable]
+public struct SL_DailyBonus
+{
+	public int currentDay;
+	public int lastDayTaken;
+	public int maxDayReached;
+}
+
+[Serializable]
+public struct SL_Options
+{
+	public bool sound;
+	public bool music;
+	public bool zoomSize;
+}
+
+[Serializable]
+public struct SL_Tutorial
+{
+	public TutorialState state;
+}
+
+[Serializable]
+public struct SL_DailyTask
+{
+	public SecuredInt currentMeters;
+	public SecuredInt generatedMeters;
+	public SecuredInt rewardIndex;
+	public DateTime time;
+}
+
+[Serializable]
+public struct SL_RateApp
+{
+	public int finishedLevels;
+	public int boughtCars;
+	public int declined;
+	public bool rated;
+}
+
+[Serializable]
+public struct SL_CarSale
+{
+	public int boughtCarsCount;
+	public int carIndex;
+	public bool foundCar;
+	public bool rejected;
+	public int rejectedCarsCount;
+}

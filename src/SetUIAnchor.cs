@@ -17,3 +17,8 @@ public class SetUIAnchor : MonoBehaviour {
         rectTransform.SetParent(canvas.transform, false);
 	}
 }
+
+public enum UIAnchors
+{
+    center,
+}

@@ -18,6 +18,10 @@ public enum TutorialState
 
     CheckTutorial,
     Finished,
+    NotStarted,
+    FirstTime,
+    GoToMainMenu,
+    Done,
 }
 
 public class Tutorial : Singleton<Tutorial>
@@ -39,6 +43,6 @@ public class Tutorial : Singleton<Tutorial>
 
     public void FirstStart()
     {
-        State = TutorialState.GoToGame;
+        State = TutorialState.NotStarted;
     }
 }

@@ -264,7 +264,7 @@ public class UiMainBar : MonoBehaviour
 		blueprintsText.text = Functions.GetCurrencyFormat(blueprints);
 	}
 
-	public void UpdateCoins(bool animation, bool withSound = true)
+	public void UpdateCoins(bool animation = false, bool withSound = true)
 	{
 		if(animation)
 		{
@@ -276,7 +276,7 @@ public class UiMainBar : MonoBehaviour
 		}
 	}
 
-	public void UpdateBlueprints(bool animation, bool withSound = true)
+	public void UpdateBlueprints(bool animation = false, bool withSound = true)
 	{
 		if(animation)
 		{

@@ -371,6 +371,12 @@ public class WaypointCarFollow : SimpleCar
         }
     }
 
+    void OnTriggerEnter(Collider c)
+    {
+        if (c.CompareTag("Player"))
+            CollisionWithPlayer();
+    }
+
     void OnCollisionEnter(Collision c)
     {
         if (c.collider.gameObject.CompareTag("Player") || c.collider.gameObject.CompareTag("Enemy") || c.collider.gameObject.CompareTag("Civil"))

@@ -1,0 +1,14 @@
+// Registers the scene builders under the names the scripts load: Boot, Loader, Menu, GameGUI and each level.
+using UnityEngine;
+
+public static class Scenes
+{
+	public static void Register()
+	{
+		Engine.RegisterScene("Boot", BootScene.Build);
+		Engine.RegisterScene("Loader", LoaderScene.Build);
+		Engine.RegisterScene("Menu", MenuScene.Build);
+		// TODO h9: Engine.RegisterScene("GameGUI", GameGuiScene.Build);
+		// TODO h9: LevelScenes.Register();
+	}
+}

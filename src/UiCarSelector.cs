@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+/// <summary>
+/// Lobby car picker: steps through the bought cars and makes the shown one the selected car.
+/// </summary>
+public class UiCarSelector : MonoBehaviour
+{
+	public Image carImage;
+	public Text carNameText;
+	public Text carCountText;
+
+	List<int> boughtCars = new List<int>();
+	int current;
+
+	public void InitAsSelector(int carIndex)
+	{
+		List<CarSettings> cars = Singleton<GameSettings>.Instance.CarPreferences.carSettings;
+		boughtCars.Clear();
+		current = 0;
+		for(int i = 0; i < cars.Count; i++)
+		{
+			if(cars[i].state == CarState.bought)
+			{
+				if(i == carIndex) current = boughtCars.Count;
+				boughtCars.Add(i);
+			}
+		}
+		Show();
+	}
+
+	public void ExecuteNext()
+	{
+		Step(1);
+	}
+
+	public void ExecutePrevious()
+	{
+		Step(-1);
+	}
+
+	void Step(int direction)
+	{
+		if(boughtCars.Count == 0) return;
+		Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.Click);
+		current = (current + direction + boughtCars.Count) % boughtCars.Count;
+		Show();
+	}
+
+	void Show()
+	{
+		if(boughtCars.Count == 0) return;
+		CarPreferences carPreferences = Singleton<GameSettings>.Instance.CarPreferences;
+		int carIndex = boughtCars[current];
+		carPreferences.selectedCarIndex = carIndex;
+		carImage.sprite = carPreferences.carSettings[carIndex].uiSprite;
+		carNameText.text = carPreferences.carSettings[carIndex].name;
+		carCountText.text = (current + 1) + " / " + boughtCars.Count;
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Animator (Unity 5 API): the parameters are kept. No state machine runs; a trigger that the
+// host named with AddClip (stand-in extra) plays that placeholder clip, whose events reach the object through SendMessage.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Animator : Behaviour
+	{
+		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+		internal ClipPlayback playback;
+
+		// Stand-in extra: SetTrigger(trigger) plays the clip (as the transition to its state would).
+		public void AddClip(AnimationClip clip, string trigger) { clips[trigger] = clip; }
+
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
+
+		public void SetTrigger(string name)
+		{
+			AnimationClip c;
+			if (clips.TryGetValue(name, out c)) { parameters.Remove(name); playback.Start(c); }   // consumed by its transition
+			else parameters[name] = true;
+		}
+		public void ResetTrigger(string name) { parameters.Remove(name); }
+
+		// As Unity's Animator, a disabled one leaves its state.
+		void OnDisable() { playback.Stop(); }
+	}
+}

@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.ParticleSystem (Unity 5 API, legacy properties): no particle is simulated or drawn. The
+// settings are kept, Play/Pause/Stop set the state (playOnAwake plays it when enabled) and Emit counts particles.
+namespace UnityEngine
+{
+	public class ParticleSystem : Component
+	{
+		public bool enableEmission = true, playOnAwake = true;
+		public float startSize = 1f, startSpeed = 5f;
+		public Color startColor = Color.white;
+		bool playing, paused;
+		int count;
+
+		public bool isPlaying { get { return playing && !paused; } }
+		// Particles emitted since the last Clear (none dies here).
+		public int particleCount { get { return count; } }
+
+		void OnEnable() { if (playOnAwake) Play(); }
+
+		public void Play() { playing = true; paused = false; }
+		public void Pause() { if (playing) paused = true; }
+		public void Stop() { playing = paused = false; }
+		public void Clear() { count = 0; }
+		public void Emit(int count) { if (count > 0) this.count += count; }
+	}
+}

@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Random (Unity 5 API): a seeded generator; float Range includes its top, int Range excludes it.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static int seedValue;
+		static System.Random rng = new System.Random(0);
+
+		public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
+
+		public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
+
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+		public static int Range(int min, int max)
+		{
+			if (min == max) return min;
+			return max > min ? min + rng.Next(max - min) : min - rng.Next(min - max);
+		}
+
+		public static Vector2 insideUnitCircle
+		{
+			get { while (true) { var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
+		}
+		public static Vector3 insideUnitSphere
+		{
+			get { while (true) { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
+		}
+		public static Vector3 onUnitSphere
+		{
+			get { while (true) { Vector3 v = insideUnitSphere; if (v.sqrMagnitude > 1e-4f) return v.normalized; } }
+		}
+	}
+}

@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.Screen (Unity 5 API): the size the host gives, full screen and sleep settings.
+namespace UnityEngine
+{
+	public static class Screen
+	{
+		public static int width { get { return Engine.screenWidth; } }
+		public static int height { get { return Engine.screenHeight; } }
+		public static bool fullScreen { get { return Engine.fullScreen; } set { Engine.fullScreen = value; } }
+		public static int sleepTimeout { get { return Engine.sleepTimeout; } set { Engine.sleepTimeout = value; } }
+	}
+}

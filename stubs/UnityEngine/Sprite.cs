@@ -1,0 +1,13 @@
+// Stand-in for UnityEngine.Sprite (Unity 5 API): a blank placeholder image; its rect gives Image.SetNativeSize its size.
+namespace UnityEngine
+{
+	public class Sprite : Object
+	{
+		public Sprite() { }
+
+		public Rect rect { get; private set; }
+		public Texture2D texture { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+	}
+}

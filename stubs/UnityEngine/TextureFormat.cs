@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.TextureFormat (Unity 5 API): the pixel formats the game asks for, with Unity's numbers.
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		RGB24 = 3, RGBA32 = 4, ARGB32 = 5
+	}
+}

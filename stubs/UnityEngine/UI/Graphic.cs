@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.UI.Graphic (Unity 5 API): a UI element with a colour; nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public abstract class Graphic : UIBehaviour
+	{
+		[SerializeField] Color m_Color = Color.white;
+		[SerializeField] bool m_RaycastTarget = true;
+
+		public Color color { get { return m_Color; } set { m_Color = value; } }
+		public bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+
+		// A UI element lives on a RectTransform (an object made with a plain Transform gets one, as in Unity).
+		public RectTransform rectTransform { get { return (RectTransform)gameObject.AddComponent(typeof(RectTransform)); } }
+
+		// Marks the element for redrawing; as nothing is drawn here, there is nothing to redo.
+		public virtual void SetAllDirty() { }
+	}
+}
