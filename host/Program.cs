@@ -50,8 +50,10 @@ public static class Program
 	/// <summary>Runs one typed command and at least one frame; false once the game has quit.</summary>
 	public static bool Execute(string line)
 	{
-		string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		// At most four words: the last one (tap's ARG) keeps its spaces, e.g. a JSON text.
+		string[] w = line.Trim().Split((char[])null, 4, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return true;
+		w[w.Length - 1] = w[w.Length - 1].Trim();
 		try
 		{
 			switch (w[0])

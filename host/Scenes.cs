@@ -8,7 +8,7 @@ public static class Scenes
 		Engine.RegisterScene("Boot", BootScene.Build);
 		Engine.RegisterScene("Loader", LoaderScene.Build);
 		Engine.RegisterScene("Menu", MenuScene.Build);
-		// TODO h9: Engine.RegisterScene("GameGUI", GameGuiScene.Build);
-		// TODO h9: LevelScenes.Register();
+		Engine.RegisterScene("GameGUI", GameGuiScene.Build);
+		LevelScenes.Register();
 	}
 }
