@@ -31,7 +31,7 @@ public static class GameGuiScene
 		gui.outOfGasObject = SceneKit.Ui("OutOfGas", gui.hudScreen.transform);
 		SceneKit.Text("Text", gui.outOfGasObject.transform, "OUT OF GAS!");
 		gui.tapToRideObject = SceneKit.Ui("TapToRide", root);
-		SceneKit.Text("Text", gui.tapToRideObject.transform, "TAP TO RIDE");
+		SceneKit.Text("Text", gui.tapToRideObject.transform, "TAP TO RIDE").gameObject.AddComponent<AlphaPulseUIObject>();
 		Pause(gui, root);
 		// In a race the bar shows no home/back button (UiMainBar.SetVisual places them in the menu only).
 		gui.uiMainBar = MenuScene.MainBar(root);
@@ -311,6 +311,14 @@ public static class GameGuiScene
 		ToggleSwitch s = toggle.gameObject.AddComponent<ToggleSwitch>();
 		s.caption = caption;
 		s.label = SceneKit.Text("Label", toggle.transform);
+		// Its graphics: the On / Off marks and the label's colour follow the state (UiToggle, hooked to the change).
+		UiToggle graphics = toggle.gameObject.AddComponent<UiToggle>();
+		graphics.toggle = toggle;
+		graphics.visibleAtToggleOn = new[] { SceneKit.Image("On", toggle.transform).gameObject };
+		graphics.visibleAtToggleOff = new[] { SceneKit.Image("Off", toggle.transform).gameObject };
+		graphics.textColorAtToggleOn = new[] { new UiToggle.ToggleTextColor { text = s.label, color = Color.white } };
+		graphics.textColorAtToggleOff = new[] { new UiToggle.ToggleTextColor { text = s.label, color = Color.grey } };
+		toggle.onValueChanged.AddListener(on => graphics.OnValueChanged());
 		return toggle;
 	}
 

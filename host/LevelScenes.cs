@@ -82,6 +82,7 @@ public static class LevelScenes
 		Rigidbody rb = root.AddComponent<Rigidbody>();
 		rb.isKinematic = true;
 		rb.useGravity = false;
+		rb.drag = 2f;   // stands in for the ground's friction: a crashed car comes to rest
 		root.AddComponent<AudioSource>();
 		Box(root, true, new Vector3(0f, 0.6f, 0f), new Vector3(3.5f, 1.2f, 5.5f));
 		Transform t = root.transform;

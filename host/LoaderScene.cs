@@ -77,7 +77,8 @@ public static class LoaderScene
 		PopupManager pm = canvas.AddComponent<PopupManager>();
 		Transform root = canvas.transform;
 
-		pm.popupBackground = SceneKit.Image("PopupBackground", root);
+		// A tap on the dim background (outside the popup) asks the manager to close the popup.
+		pm.popupBackground = SceneKit.Button("PopupBackground", root, null, pm, "HideActualPopupByTappingElsewhere").GetComponent<Image>();
 		pm.popupBackground.color = new Color(0f, 0f, 0f, 0f);
 		pm.popupBackground.gameObject.SetActive(false);
 

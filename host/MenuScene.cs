@@ -15,7 +15,7 @@ public static class MenuScene
 
 		UiScreenMainMenu main = Screen<UiScreenMainMenu>("MainMenu", root);
 		SceneKit.Text("Title", main.transform, "MAIN MENU");
-		SceneKit.Button("PlayButton", main.transform, "PLAY", main, "ExecutePlay");
+		SceneKit.Button("PlayButton", main.transform, "PLAY", main, "ExecutePlay").gameObject.AddComponent<ScalePulseUIObject>().scaleMax = new Vector3(1.1f, 1.1f, 1f);
 		SceneKit.Button("DailyBonusButton", main.transform, "DAILY BONUS", main, "ExecuteDailyBonus");
 		SceneKit.Button("OptionsButton", main.transform, "OPTIONS", main, "ExecuteOptions");
 		SceneKit.Button("AchievementsButton", main.transform, "ACHIEVEMENTS", main, "ExecuteAchievements");
@@ -80,12 +80,14 @@ public static class MenuScene
 		storeBar.buttonMaps = SceneKit.Button("MapsButton", t, "MAPS", storeBar, "ExecuteMaps");
 		storeBar.buttonBattery = SceneKit.Button("BatteryButton", t, "BATTERY", storeBar, "ExecuteBattery");
 		storeBar.buttonCoins = SceneKit.Button("CoinsButton", t, "COINS", storeBar, "ExecuteCoins");
+		storeBar.gameObject.SetActive(false);   // UiManagerMenu shows it on the stores
 		menu.uiStoreBar = storeBar;
 
 		menu.uiMainBar = MainBar(root);
 
 		menu.loadingScreen = SceneKit.Hidden("LoadingScreen", root);
 		SceneKit.Text("Text", menu.loadingScreen.transform, "LOADING...");
+		menu.loadingScreen.AddComponent<SpinnerRotator>().spinner = SceneKit.Image("Spinner", menu.loadingScreen.transform).transform;
 		menu.noInternetScreen = SceneKit.Hidden("NoInternetScreen", root);
 		SceneKit.Text("Text", menu.noInternetScreen.transform, "NO INTERNET CONNECTION");
 	}

@@ -442,6 +442,7 @@ public class Car : MonoBehaviour {
 	
 	private void StartTank(bool findTransforms = true) {
 		hitsToZeroHealth = 100;
+		RecalculateDamageStep();
 		routeController = FindObjectOfType<RouteController>();
 		allPoliceCars = FindObjectsOfType<PathfindingCarFollow>();
 
@@ -544,6 +545,8 @@ public class Car : MonoBehaviour {
 		if (isActive && !GameController.isPaused)
 		{
 			UpdateFuel();
+			// An empty tank has just stopped the car (zero speed caps): no driving with them this frame.
+			if (!isActive) return;
 
 			// Blends the two speed caps by steering amount: with maxSpeed 30, speedWhenSteering 20
 			// and |currentSteer| 0.5 the cap is 30*0.5 + 20*0.5 = 25.
@@ -574,11 +577,9 @@ public class Car : MonoBehaviour {
 
 			if (particlesEnabled)
 			{
-				// The grid is painted only every third frame while emitting; the counter is reset
-				// on each paint so it cannot overflow.
+				// The grid is painted only every third frame while emitting.
 				if (gridUpdateFrame++ % 3 == 0)
 				{
-					gridUpdateFrame = 0;
 					maskCamera.UpdateGrid(GetBrushPosition(), brushSize);
 				}
 			}
@@ -1270,6 +1271,7 @@ public class Car : MonoBehaviour {
 		var micromachineBonus = Singleton<AchievementsPreferences>.Instance.GetAchievementValue(AchievementType.micromachineSizeBonus);
 		
 		myCollider.size = myColliderOriginalSize;
+		myCollectableCollider.size = myCollectableColliderOriginalSize;
 		myGraphicsParent.GetComponent<ScaleObject>().Scale(myGraphicsParent.transform.localScale, Vector3.one * (0.5f + micromachineBonus), false);
 
 		Singleton<MusicManager>.Instance.PlayPowerUPSound(MusicManager.SoundType.PUPEnd);
@@ -1442,9 +1444,9 @@ public class Car : MonoBehaviour {
 			myFrontCollider.center = randomCar.myFrontCollider.center;
 			myFrontCollider.size = randomCar.myFrontCollider.size;
 
-			// A Titan pick turns the car into a firing tank; DeactivateSuperSwitch stops it only
-			// on cars that are not tanks themselves.
-			if (carsGraphicsParent[randomIndex].carResourceName.Contains("Titan")) {
+			// A Titan pick turns a car that is no tank into a firing tank (a tank keeps its own
+			// fire loop); DeactivateSuperSwitch stops it.
+			if (!isTank && carsGraphicsParent[randomIndex].carResourceName.Contains("Titan")) {
 				tankUpdate = true;
 				StartTank(false);
 				FindTankNecessaryTransforms(carsGraphicsParent[randomIndex].carGraphics.transform);

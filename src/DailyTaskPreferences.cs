@@ -74,9 +74,9 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 		
 		if(diff > 0)
 		{
-			// Here waitTime is used as seconds, so the new due time is less than waitTime seconds
-			// from now.
-			Time = DateTime.UtcNow.AddSeconds(diff % waitTime);
+			// A due time already passed is brought near now but stays passed, so the task stays
+			// available.
+			Time = DateTime.UtcNow.AddSeconds(-(diff % waitTime));
 		}
 	}
 	

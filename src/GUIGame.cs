@@ -239,7 +239,8 @@ public class GUIGame : MonoBehaviour
 
                     inGameCoins.SetActive(false);
                     inGameBlueprints.SetActive(false);
-
+                    infoCoinsText.text = "+" + Singleton<GameController>.Instance.CoinsCollected;
+                    infoBlueprintsText.text = "+" + Singleton<GameController>.Instance.BlueprintsCollected;
 
                     Singleton<MusicManager>.Instance.StopSound();
                     uiMainBar.UpdateCoins(false, true);
@@ -492,12 +493,10 @@ public class GUIGame : MonoBehaviour
     }
 
     /// <summary>
-    /// The input is the damage fraction. Health shown is |percent - 1|, so an input of 0.25 shows
-    /// 75%.
+    /// The input is the health fraction (1 = full), so an input of 0.75 shows 75%.
     /// </summary>
     public void SetHealth(float percent)
     {
-        percent = Mathf.Abs(percent - 1);
         healthProgressBar.fillAmount = percent;
         healthText.text = (percent * 100f).ToString("F0") + this.percentString;
 
@@ -516,7 +515,7 @@ public class GUIGame : MonoBehaviour
 
         healthIconRectTransform.localPosition = new Vector2(healthRectTransform.rect.width * notExceedingPercent, healthIconRectTransform.localPosition.y);
 
-        // After the conversion, percent is within 0 to 1, so the check against 100 always passes.
+        // percent is within 0 to 1, so the check against 100 always passes.
         // The animation plays for any health strictly above 0.
         if (percent < 100 && percent > 0)
         {

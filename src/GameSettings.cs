@@ -185,7 +185,7 @@ public class GameSettings : Singleton<GameSettings> {
         int lastAchievement = -1;
 
         for (int i = 0; i < Singleton<AchievementsPreferences>.Instance.achievementSettings.Count; i++) {
-            if (Singleton<AchievementsPreferences>.Instance.achievementSettings[i].state == AchievementState.active) {
+            if (Singleton<AchievementsPreferences>.Instance.achievementSettings[i].state == AchievementState.locked && Singleton<AchievementsPreferences>.Instance.achievementSettings[i].unlockMeters > (int)Singleton<GameSettings>.Instance.data.totalMetersTraveled) {
                 lastAchievement = i;
                 break;
             }

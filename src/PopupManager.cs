@@ -74,12 +74,10 @@ public class PopupManager : Singleton<PopupManager>
     }
 
     /// <summary>
-    /// PopupType values with no case here, such as LastSave, leave actualPopup unchanged.
-    /// IsShowingPopUp is still set to true, and it is never reset here.
+    /// PopupType values with no case here, such as LastSave, leave actualPopup unchanged and show nothing.
     /// </summary>
     void ShowPopup(PopupData data)
     {
-        IsShowingPopUp = true;
         switch (data.popupType)
         {
             case PopupType.Simple:
@@ -149,6 +147,7 @@ public class PopupManager : Singleton<PopupManager>
 
         if (actualPopup != null)
         {
+            IsShowingPopUp = true;
             actualPopup.Show();
             StartCoroutine(IE_UpdatePopupBG());
         }

@@ -14,19 +14,17 @@ public class UiCarSelector : MonoBehaviour
 	List<int> boughtCars = new List<int>();
 	int current;
 
+	/// <summary>
+	/// The bought cars in the garage's order (CarPreferences.order), starting on carIndex.
+	/// </summary>
 	public void InitAsSelector(int carIndex)
 	{
-		List<CarSettings> cars = Singleton<GameSettings>.Instance.CarPreferences.carSettings;
+		CarPreferences carPreferences = Singleton<GameSettings>.Instance.CarPreferences;
 		boughtCars.Clear();
-		current = 0;
-		for(int i = 0; i < cars.Count; i++)
-		{
-			if(cars[i].state == CarState.bought)
-			{
-				if(i == carIndex) current = boughtCars.Count;
-				boughtCars.Add(i);
-			}
-		}
+		foreach(CarSettings car in carPreferences.GetBoughtCars())
+			boughtCars.Add(carPreferences.carSettings.IndexOf(car));
+		boughtCars.Sort((a, b) => carPreferences.GetCarOrderIndex(a).CompareTo(carPreferences.GetCarOrderIndex(b)));
+		current = Mathf.Max(0, boughtCars.IndexOf(carIndex));
 		Show();
 	}
 
@@ -56,6 +54,6 @@ public class UiCarSelector : MonoBehaviour
 		carPreferences.selectedCarIndex = carIndex;
 		carImage.sprite = carPreferences.carSettings[carIndex].uiSprite;
 		carNameText.text = carPreferences.carSettings[carIndex].name;
-		carCountText.text = (current + 1) + " / " + boughtCars.Count;
+		carCountText.text = (current + 1) + " / " + carPreferences.GetBoughtCarsCount();
 	}
 }

@@ -37,6 +37,12 @@ public class UiScreenLobby : UiScreen
 		levelText.text = gs.LevelPreferences.CurrentLevel.name;
 	}
 
+	void Update()
+	{
+		// Batteries also change through the refill popup and the refill timer while the lobby is open.
+		UpdateVisual();
+	}
+
 	public void ExecutePlay()
 	{
 		if(starting) return;

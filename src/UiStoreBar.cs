@@ -10,7 +10,6 @@ public class UiStoreBar : MonoBehaviour
 	public Button buttonCars, buttonMaps, buttonBattery, buttonCoins;
 
 	UiManagerMenu.Screens currentScreen;
-	bool carSale;
 
 	public bool Visibility
 	{
@@ -40,11 +39,10 @@ public class UiStoreBar : MonoBehaviour
 
 	public void SetVisualForCarSale(bool isCarSale)
 	{
-		carSale = isCarSale;
 		buttonCars.interactable = currentScreen != UiManagerMenu.Screens.StoreCars;
-		buttonMaps.interactable = !carSale && currentScreen != UiManagerMenu.Screens.StoreMaps;
-		buttonBattery.interactable = !carSale && currentScreen != UiManagerMenu.Screens.StoreBattery;
-		buttonCoins.interactable = !carSale && currentScreen != UiManagerMenu.Screens.StoreCoins;
+		buttonMaps.interactable = !isCarSale && currentScreen != UiManagerMenu.Screens.StoreMaps;
+		buttonBattery.interactable = !isCarSale && currentScreen != UiManagerMenu.Screens.StoreBattery;
+		buttonCoins.interactable = !isCarSale && currentScreen != UiManagerMenu.Screens.StoreCoins;
 	}
 
 	public void ExecuteCars()
@@ -69,7 +67,8 @@ public class UiStoreBar : MonoBehaviour
 
 	void Open(UiManagerMenu.Screens screen)
 	{
-		if(screen == currentScreen || (carSale && screen != UiManagerMenu.Screens.StoreCars)) return;
+		if(screen == currentScreen) return;
+		if(screen != UiManagerMenu.Screens.StoreCars && Singleton<GameSettings>.Instance.CarPreferences.carSaleManager.IsActive) return;
 		Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.Click);
 		Singleton<UiManagerMenu>.Instance.SwitchToScreen(screen);
 	}

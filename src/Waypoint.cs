@@ -115,13 +115,13 @@ public class Waypoint : MonoBehaviour
         if (nextWaypoints != null)
         {
             // The integer Random.Range excludes its upper bound. If everything was excluded,
-            // Range(0,0) gives 0, the check fails and null is returned. selectedIndex indexes the
-            // filtered list.
+            // Range(0,0) gives 0, the check fails and null is returned. selectedIndex indexes
+            // nextWaypoints (and so handles), not the filtered list.
             int r = Random.Range(0, _nextWaypoints.Count);
             if (r < _nextWaypoints.Count)
             {
                 retVal = _nextWaypoints[r];
-                selectedIndex = r;
+                selectedIndex = nextWaypoints.IndexOf(retVal);
             }
         }
 

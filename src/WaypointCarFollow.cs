@@ -168,9 +168,9 @@ public class WaypointCarFollow : SimpleCar
                         realDistance += Vector3.Distance(prevPosition, newPosition);
                         prevPosition = newPosition;
                     }
-                    // Example: a segment 5 long at carSpeed 10 and deltaTime 0.02 adds 0.04 to
+                    // Example: a segment 5 long at actualCarSpeed 10 and deltaTime 0.02 adds 0.04 to
                     // posDelta each frame.
-                    posDelta += Time.deltaTime / realDistance * carSpeed;
+                    posDelta += Time.deltaTime / realDistance * actualCarSpeed;
                 }
 
                 Quaternion startRotation = myTransform.rotation;
@@ -275,19 +275,19 @@ public class WaypointCarFollow : SimpleCar
     }
 
     /// <summary>
-    /// Returns the mean of the stored positions, not a difference between them; empty history gives
+    /// Returns the mean step between the stored positions, per second; fewer than two positions give
     /// zero.
     /// </summary>
     public Vector3 GetVelocity()
     {
         Vector3 result = Vector3.zero;
-        if (posHistory.Count > 0)
+        if (posHistory.Count > 1)
         {
-            for (int i = 0; i < posHistory.Count; i++)
+            for (int i = 1; i < posHistory.Count; i++)
             {
-                result += posHistory[i];
+                result += posHistory[i] - posHistory[i - 1];
             }
-            result /= posHistory.Count;
+            result /= (posHistory.Count - 1) * Time.deltaTime;
         }
         return result;
     }

@@ -23,7 +23,8 @@ namespace UnityEngine
 		public void SetTrigger(string name)
 		{
 			AnimationClip c;
-			if (clips.TryGetValue(name, out c)) { parameters.Remove(name); playback.Start(c); }   // consumed by its transition
+			// consumed by its transition; a state has no transition to itself, so its playing clip goes on
+			if (clips.TryGetValue(name, out c)) { parameters.Remove(name); if (!playback.playing || playback.clip != c) playback.Start(c); }
 			else parameters[name] = true;
 		}
 		public void ResetTrigger(string name) { parameters.Remove(name); }
