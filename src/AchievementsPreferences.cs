@@ -295,7 +295,6 @@ public enum AchievementState
 	locked,
 	unlocked,
 	claimed,
-	active,
 }
 
 /// <summary>

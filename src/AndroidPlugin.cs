@@ -165,7 +165,7 @@ public class AndroidPlugin : MonoBehaviour {
     }
 	
 	public static void unlockAch(string achiev, float per) {
-		JNIclass.CallStatic("_unlockAch", achiev, per);
+		JNIclass.CallStatic("_unockAch", achiev, per);
 	}
 	
 	public static void updateLeaderboard(int score, string name) {

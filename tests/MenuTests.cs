@@ -61,6 +61,7 @@ public class MenuTests
 		Harness.Do("key Escape", "run 0.6");
 		Assert.False(Open("RateAppPopup"));
 		Assert.True(Open("iCloudPopup"));
+		Assert.Equal(UiManagerMenu.Screens.Options, Menu.CurrentScreen);   // Back only closed the popup
 		Harness.Do("tap PopupBackground Press", "run 0.6");
 		Assert.False(Open("iCloudPopup"));
 		Assert.False(Pm.popupBackground.gameObject.activeSelf);

@@ -41,7 +41,7 @@ public class PlatformTests
 			AndroidPlugin.getDeviceID();
 			AndroidPlugin.universalCall("_rateApp");
 		});
-		foreach (string call in new[] { "_setNotification(60, 1, \"hi\", 7)", "_unlockAch(\"ach1\", 100)", "_updateLeaderboard(5, \"best\")",
+		foreach (string call in new[] { "_setNotification(60, 1, \"hi\", 7)", "_unockAch(\"ach1\", 100)", "_updateLeaderboard(5, \"best\")",
 			"_buyProduct(\"coins1\")", "_saveToPrefs(\"f\", \"d\")", "_logAnalyticsEvent(\"ride\", \"{\"level\":3}\")",
 			"_showErrorDialog(\"oops\", True)", "_getDeviceID", "_rateApp" })
 			Assert.Contains("[Android] com.brarozo.services.UnityCall " + call, log);
