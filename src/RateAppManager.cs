@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Asks the player to rate the game after levelsToAsk finished levels or carsToAsk bought cars.
-/// Each dismissal resets the counts and doubles both thresholds; after rating it never asks again.
+/// Each dismissal resets the counts, so it waits as long again; after rating it never asks again.
 /// </summary>
 public class RateAppManager : Singleton<RateAppManager>
 {
@@ -37,7 +37,6 @@ public class RateAppManager : Singleton<RateAppManager>
 	public void CloseRatePopUp()
 	{
 		SaveData data = Singleton<GameSettings>.Instance.data;
-		data.rateApp.declined++;
 		data.rateApp.finishedLevels = 0;
 		data.rateApp.boughtCars = 0;
 		asking = false;
@@ -50,8 +49,7 @@ public class RateAppManager : Singleton<RateAppManager>
 
 	void CheckAsk()
 	{
-		int factor = 1 << Mathf.Min(Data.declined, 10);
-		if (!asking && (Data.finishedLevels >= levelsToAsk * factor || Data.boughtCars >= carsToAsk * factor)) {
+		if (!asking && (Data.finishedLevels >= levelsToAsk || Data.boughtCars >= carsToAsk)) {
 			asking = true;
 			Singleton<PopupManager>.Instance.ShowRateAppPopup();
 		}

@@ -18,9 +18,6 @@ public class RouteController : MonoBehaviour
 
 	void Start()
 	{
-		if (routes.Length == 0) {
-			routes = FindObjectsOfType<WaypointRoute>();
-		}
 		PoolNewTraffic(true);
 	}
 

@@ -165,7 +165,6 @@ public struct SL_RateApp
 {
 	public int finishedLevels;
 	public int boughtCars;
-	public int declined;
 	public bool rated;
 }
 

@@ -27,9 +27,4 @@ public struct SecuredInt
 	{
 		return new SecuredInt(value);
 	}
-
-	public override string ToString()
-	{
-		return ((int)this).ToString();
-	}
 }

@@ -7,7 +7,6 @@ public class WaypointBezierGizmo : MonoBehaviour
 {
 	public enum GizmoType {
 		Cube,
-		Sphere
 	}
 
 	public GizmoType gizmoType;

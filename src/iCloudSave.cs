@@ -15,10 +15,11 @@ public class iCloudSave : Singleton<iCloudSave>
 		// Writes the preferences into the save data (and the local save) first.
 		gs.SaveAll();
 
-		AESKrypto krypto = new AESKrypto();
-		iCloudKeyValueStore.SetString(DATA_KEY, krypto.Encrypt(Serializer.SerializeObject<SaveData>(gs.data)));
+		string encrypted = new AESKrypto().Encrypt(Serializer.SerializeObject<SaveData>(gs.data));
+		iCloudKeyValueStore.SetString(DATA_KEY, encrypted);
 		iCloudKeyValueStore.SetString(DATE_KEY, DateTime.Now.ToString("f"));
-		return true;
+		// Saved when the store gives the copy back.
+		return iCloudKeyValueStore.GetString(DATA_KEY) == encrypted;
 	}
 
 	/// <summary>

@@ -110,18 +110,19 @@ public class MenuTests
 	}
 
 	[Theory]
-	[InlineData("RateButton", true, 0)]
-	[InlineData("LaterButton", false, 1)]
-	public void RatePopupTellsRateAppManagerAndOpensNoStoreOffAPhone(string button, bool rated, int declined)
+	[InlineData("RateButton", true, 5)]
+	[InlineData("LaterButton", false, 0)]
+	public void RatePopupTellsRateAppManagerAndOpensNoStoreOffAPhone(string button, bool rated, int levelsAfter)
 	{
 		SaveTests.InMenu();
+		Gs.data.rateApp.finishedLevels = 5;
 		Pm.ShowRateAppPopup();
 		Harness.Do("run 0.5");
 		string log = Log("tap RateAppPopup/" + button + " Press", "run 0.5");
 		Assert.DoesNotContain("OpenURL", log);
 		Assert.False(Open("RateAppPopup"));
 		Assert.Equal(rated, Gs.data.rateApp.rated);
-		Assert.Equal(declined, Gs.data.rateApp.declined);
+		Assert.Equal(levelsAfter, Gs.data.rateApp.finishedLevels);
 	}
 
 	[Fact]

@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.AndroidJavaObject (Unity 5 API), a device stand-in: no Java runs here. Every call is written
 // with Debug.Log (class, method, arguments) and answers the default value; a call answering a Java object gives a
 // stand-in object named after the call, so chained calls are written too.
-using System;
 using System.Linq;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		readonly string className;
 
@@ -22,12 +21,7 @@ namespace UnityEngine
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName, args); }
 		public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName, args); }
-		public FieldType Get<FieldType>(string fieldName) { return Answer<FieldType>(fieldName, null); }
 		public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(fieldName, null); }
-		public void Set<FieldType>(string fieldName, FieldType val) { Log(fieldName + " =", new object[] { val }); }
-		public void SetStatic<FieldType>(string fieldName, FieldType val) { Log(fieldName + " =", new object[] { val }); }
-
-		public void Dispose() { }
 
 		T Answer<T>(string member, object[] args)
 		{

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
 
-		public AnimationClip() { }
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
 
 		public float length { get; private set; }

@@ -9,9 +9,7 @@ namespace UnityEngine
 		bool done;
 
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : allowSceneActivation ? 0f : 0.9f; } }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		internal void Complete() { done = true; }
 	}

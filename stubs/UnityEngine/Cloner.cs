@@ -29,7 +29,7 @@ namespace UnityEngine
 			var list = new List<FieldInfo>();
 			for (Type t = type; t != null && !IsCore(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Declared))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || Array.Exists(f.GetCustomAttributes(false), a => a.GetType().Name == "SerializeField")))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || Array.Exists(f.GetCustomAttributes(false), a => a.GetType().Name == "SerializeField")))
 						list.Add(f);
 			return serialized[type] = list.ToArray();
 		}

@@ -5,14 +5,11 @@ namespace UnityEngine
 	{
 		internal Collider m_Collider;
 		internal ContactPoint[] m_Contacts;
-		internal Vector3 m_RelativeVelocity;
 
 		public Collider collider { get { return m_Collider; } }
 		public ContactPoint[] contacts { get { return m_Contacts; } }
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 		public Rigidbody rigidbody { get { return m_Collider ? m_Collider.attachedRigidbody : null; } }
 		// The object hit: its Rigidbody's if it has one, else the collider's.
 		public Transform transform { get { Rigidbody rb = rigidbody; return rb ? rb.transform : m_Collider.transform; } }
-		public GameObject gameObject { get { return transform.gameObject; } }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player: the host driver (scenes, frames, input, screen, pause/quit, assets, resources)
-// and the player loop that runs the scripts' life cycle, coroutines, Invoke and destroys. Single-threaded, deterministic.
+// and the player loop that runs the scripts' life cycle, coroutines and destroys. Single-threaded, deterministic.
 // Used by the host and the tests only, never by game code.
 using System;
 using System.Collections;
@@ -11,11 +11,8 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		internal sealed class InvokeEntry { public MonoBehaviour owner; public string method; public double time; public float repeat; }
-
 		internal static readonly List<GameObject> objects = new List<GameObject>();   // creation order
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -56,7 +53,7 @@ namespace UnityEngine
 				foreach (Component c in go.components) c.destroyed = true;
 			}
 			foreach (Coroutine c in coroutines) c.done = true;
-			objects.Clear(); coroutines.Clear(); invokes.Clear(); resources.Clear(); destroys.Clear(); scenes.Clear();
+			objects.Clear(); coroutines.Clear(); resources.Clear(); destroys.Clear(); scenes.Clear();
 			asyncLoads.Clear(); endOfFrameLoads.Clear(); busy = 0; nextKeys.Clear(); frameKeys.Clear(); Errors.Clear();
 			deferDepth = 0; frameCount = 0; time = 0; deltaTime = 1f / 30f; inFrame = pendingWake = false; targetFrameRate = -1;
 			loadedLevelName = ""; screenWidth = 1080; screenHeight = 1920; sleepTimeout = SleepTimeout.SystemSetting; fullScreen = true;
@@ -119,13 +116,7 @@ namespace UnityEngine
 						if (!c.destroyed && c.awoken) Call(c, message, arg);
 		}
 
-		public static void Run(float seconds)
-		{
-			double end = time + seconds;
-			while (time < end - 1e-6) Step();
-		}
-
-		// One frame: loads, Awake/OnEnable, Start, Update, Invoke, coroutines, engine systems (physics, audio, animation),
+		// One frame: loads, Awake/OnEnable, Start, Update, coroutines, engine systems (physics, audio, animation),
 		// LateUpdate, end of frame, destroys.
 		public static void Step()
 		{
@@ -147,7 +138,6 @@ namespace UnityEngine
 				if (pendingWake) Sync();
 				StartPhase();
 				RunMessage(Update);
-				RunInvokes();
 				RunCoroutines(false);
 				EngineSystems.Step(deltaTime);
 				RunMessage(LateUpdate);
@@ -309,7 +299,7 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); }
 		}
 
-		// ---------- coroutines and Invoke ----------
+		// ---------- coroutines ----------
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
@@ -371,22 +361,6 @@ namespace UnityEngine
 			foreach (Coroutine co in coroutines.ToArray()) if (co.owner == owner && match(co)) StopCoroutine(co);
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
-		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, time = time + delay, repeat = repeat });
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in invokes.ToArray())
-			{
-				if (e.owner.destroyed) { invokes.Remove(e); continue; }
-				if (time < e.time - 1e-6 || !invokes.Contains(e)) continue;
-				if (e.repeat > 0f) e.time += e.repeat; else invokes.Remove(e);
-				if (Live(e.owner.go)) Call(e.owner, e.method, null);
-			}
-		}
-
 		// ---------- destroy ----------
 
 		internal static void ScheduleDestroy(Object obj, float delay) { destroys.Add(new KeyValuePair<Object, double>(obj, time + delay)); }
@@ -432,7 +406,6 @@ namespace UnityEngine
 		{
 			if (!(c is MonoBehaviour mb)) return;
 			StopCoroutines(mb, x => true);
-			invokes.RemoveAll(i => i.owner == mb);
 		}
 
 		// ---------- scenes ----------

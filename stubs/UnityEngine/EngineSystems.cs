@@ -99,9 +99,8 @@ namespace UnityEngine
 			if (depth.x <= depth.y && depth.x <= depth.z) normal = new Vector3(away.x < 0f ? -1f : 1f, 0f, 0f);
 			else if (depth.y <= depth.z) normal = new Vector3(0f, away.y < 0f ? -1f : 1f, 0f);
 			else normal = new Vector3(0f, 0f, away.z < 0f ? -1f : 1f);
-			Vector3 vs = self.rb ? self.rb.velocity : Vector3.zero, vo = other.rb ? other.rb.velocity : Vector3.zero;
-			var contact = new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = normal, m_This = self.col, m_Other = other.col };
-			return new Collision { m_Collider = other.col, m_Contacts = new[] { contact }, m_RelativeVelocity = vo - vs };
+			var contact = new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = normal, m_This = self.col };
+			return new Collision { m_Collider = other.col, m_Contacts = new[] { contact } };
 		}
 
 		// To the collider's object and, when it differs, to the object of its Rigidbody.

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal bool activeField = true, keepOnLoad, assetRoot;
 		string tagField = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
 		{
@@ -32,7 +31,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get { return tagField; } set { tagField = value ?? "Untagged"; } }
 		public bool CompareTag(string t) { return tagField == t; }
@@ -74,7 +72,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (!c.destroyed && c is T t) return t;
 			return default(T);
 		}
-		public Component[] GetComponents(Type type) { return components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>()
 		{
 			var list = new List<T>();
@@ -88,7 +85,6 @@ namespace UnityEngine
 			T[] all = GetComponentsInChildren<T>(includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var list = new List<T>();

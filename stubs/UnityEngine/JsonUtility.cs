@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.JsonUtility (Unity 5 API): JSON to and from the serialized fields (public or [SerializeField])
+// Stand-in for UnityEngine.JsonUtility (Unity 5 API): JSON onto the serialized fields (public or [SerializeField])
 // of an object: numbers, bools, strings, enums (numbers or names), nested [Serializable] classes and structs, arrays, lists.
 // References to Unity Objects are left alone when reading.
 using System;
 using System.Collections;
-using System.IO;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -75,44 +73,6 @@ namespace UnityEngine
 			value = existing ?? Cloner.New(t);
 			Overwrite(v, value);
 			return true;
-		}
-
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			if (obj == null) return "";
-			using (var stream = new MemoryStream())
-			{
-				using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
-					WriteObject(w, obj);
-				return Encoding.UTF8.GetString(stream.ToArray());
-			}
-		}
-
-		static void WriteObject(Utf8JsonWriter w, object obj)
-		{
-			w.WriteStartObject();
-			foreach (FieldInfo f in Cloner.SerializedFields(obj.GetType()))
-			{
-				if (!Cloner.IsSerializableType(f.FieldType)) continue;
-				w.WritePropertyName(f.Name);
-				WriteValue(w, f.GetValue(obj), f.FieldType);
-			}
-			w.WriteEndObject();
-		}
-
-		static void WriteValue(Utf8JsonWriter w, object v, Type t)
-		{
-			if (v is Object uo) { w.WriteStartObject(); w.WriteNumber("instanceID", uo ? uo.GetInstanceID() : 0); w.WriteEndObject(); }
-			else if (v == null) { if (t == typeof(string)) w.WriteStringValue(""); else if (t.IsArray || Cloner.IsList(t)) { w.WriteStartArray(); w.WriteEndArray(); } else w.WriteNullValue(); }
-			else if (v is string s) w.WriteStringValue(s);
-			else if (v is bool b) w.WriteBooleanValue(b);
-			else if (v is Enum) w.WriteNumberValue(Convert.ToInt64(v));
-			else if (v is float f) w.WriteNumberValue(f);
-			else if (v is double d) w.WriteNumberValue(d);
-			else if (v.GetType().IsPrimitive) w.WriteNumberValue(Convert.ToInt64(v));
-			else if (v is IList list) { w.WriteStartArray(); foreach (object x in list) WriteValue(w, x, x?.GetType() ?? typeof(object)); w.WriteEndArray(); }
-			else WriteObject(w, v);
 		}
 	}
 }

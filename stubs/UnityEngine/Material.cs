@@ -22,13 +22,9 @@ namespace UnityEngine
 		}
 		internal Material(string name) { this.name = name; }
 
-		public string[] shaderKeywords { get { return new List<string>(keywords).ToArray(); } }
 		public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 		public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
-		public bool HasProperty(string propertyName) { return floats.ContainsKey(propertyName); }
 	}
 }

@@ -10,8 +10,7 @@ namespace UnityEngine
 		bool playing, paused;
 		int count;
 
-		public bool isPlaying { get { return playing && !paused; } }
-		// Particles emitted since the last Clear (none dies here).
+		// Particles emitted (none dies here).
 		public int particleCount { get { return count; } }
 
 		void OnEnable() { if (playOnAwake) Play(); }
@@ -19,7 +18,6 @@ namespace UnityEngine
 		public void Play() { playing = true; paused = false; }
 		public void Pause() { if (playing) paused = true; }
 		public void Stop() { playing = paused = false; }
-		public void Clear() { count = 0; }
 		public void Emit(int count) { if (count > 0) this.count += count; }
 	}
 }

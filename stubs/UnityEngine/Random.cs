@@ -17,17 +17,9 @@ namespace UnityEngine
 			return max > min ? min + rng.Next(max - min) : min - rng.Next(min - max);
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get { while (true) { var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
-		}
 		public static Vector3 insideUnitSphere
 		{
 			get { while (true) { var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); if (v.sqrMagnitude <= 1f) return v; } }
-		}
-		public static Vector3 onUnitSphere
-		{
-			get { while (true) { Vector3 v = insideUnitSphere; if (v.sqrMagnitude > 1e-4f) return v.normalized; } }
 		}
 	}
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material[] shared = new Material[0];
 
 		public Material sharedMaterial
@@ -13,18 +12,10 @@ namespace UnityEngine
 			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
 		}
 
-		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); } }
-
 		public Material material
 		{
 			get { if (shared.Length == 0) shared = new Material[1]; return Own(0); }
 			set { sharedMaterial = value; }
-		}
-
-		public Material[] materials
-		{
-			get { for (int i = 0; i < shared.Length; i++) Own(i); return (Material[])shared.Clone(); }
-			set { sharedMaterials = value; }
 		}
 
 		Material Own(int i)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Space (Unity 5 API): world or local axes for Transform.Rotate/Translate.
+// Stand-in for UnityEngine.Space (Unity 5 API): the axes of Transform.Rotate (the game turns in local ones).
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 }

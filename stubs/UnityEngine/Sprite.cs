@@ -6,8 +6,6 @@ namespace UnityEngine
 		public Sprite() { }
 
 		public Rect rect { get; private set; }
-		public Texture2D texture { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Texture2D (Unity 5 API): pixels kept in memory, blank (transparent black) when made.
 // ReadPixels copies from the active RenderTexture or the screen, which are blank as nothing is drawn;
 // EncodeToPNG writes a valid PNG of the pixels (RGB for RGB24, else RGBA).
-using System;
 using System.IO;
 using System.IO.Compression;
 
@@ -12,7 +11,6 @@ namespace UnityEngine
 		readonly TextureFormat textureFormat;
 		Color32[] pixels;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			this.width = width;
@@ -21,13 +19,7 @@ namespace UnityEngine
 			pixels = new Color32[width * height];
 		}
 
-		public TextureFormat format { get { return textureFormat; } }
 
-		public Color GetPixel(int x, int y) { return pixels[Index(x, y)]; }
-		public void SetPixel(int x, int y, Color color) { pixels[Index(x, y)] = color; }
-
-		// Pixel (x, y) counts from the bottom-left corner; outside coordinates clamp to the edge as Unity's do.
-		int Index(int x, int y) { return Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1); }
 
 		// Copies the source rectangle of the active render target (blank: nothing is drawn) to (destX, destY).
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -50,7 +42,6 @@ namespace UnityEngine
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		public byte[] EncodeToPNG()
 		{

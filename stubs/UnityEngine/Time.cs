@@ -6,6 +6,5 @@ namespace UnityEngine
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float time { get { return (float)Engine.time; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.time; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 }

@@ -5,10 +5,8 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] string m_Text = "";
 		[SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
-		[SerializeField] int m_FontSize = 14;
 
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 	}
 }

@@ -14,8 +14,6 @@ namespace UnityEngine.UI
 			readonly List<Action<bool>> listeners = new List<Action<bool>>();
 
 			public void AddListener(Action<bool> call) { listeners.Add(call); }
-			public void RemoveListener(Action<bool> call) { listeners.Remove(call); }
-			public void RemoveAllListeners() { listeners.Clear(); }
 			public void Invoke(bool value) { foreach (Action<bool> l in listeners.ToArray()) l(value); }
 		}
 
