@@ -120,6 +120,14 @@ public static class Program
 			Console.WriteLine("error: no active object " + name);
 			return;
 		}
+		// An open popup's dim background covers the other canvases: a tap outside the popup lands on it.
+		GameObject cover = GameObject.Find("PopupBackground");
+		if (cover != null && go.GetComponentInParent<PopupManager>() == null)
+		{
+			Console.WriteLine("covered: the tap lands on PopupBackground");
+			go = cover;
+			method = "Press";
+		}
 		GraphicRaycaster raycaster = go.GetComponentInParent<GraphicRaycaster>();
 		if (raycaster != null && !raycaster.enabled)
 		{

@@ -151,6 +151,7 @@ public class GarageTests
 		Ride(1);
 		Assert.Contains("CarOffer/Unlocked/CarPrice: " + price, Harness.Screen());
 		int before = Gs.data.coins;
+		CloseSalePopup();
 		Harness.Do("tap BuyCarButton Press", "run 2");
 		Assert.Equal(buys, Cars.carSettings[offered].state == CarState.bought);
 		if (buys)

@@ -187,7 +187,7 @@ public class PlatformTests
 		Harness.Do("run 3.5");
 		Transform play = GameObject.Find("MenuCanvas/MainMenu/PlayButton").transform;
 		Assert.True(play.localScale.x > 1f && play.localScale.x <= 1.1f);
-		Harness.Do("tap PlayButton Press", "run 1");   // the main menu closes: its scale comes back
+		Harness.Do("tap ClaimButton Press", "run 1", "tap PlayButton Press", "run 1");   // the daily bonus popup first   // the main menu closes: its scale comes back
 		Assert.Equal(Vector3.one, play.localScale);
 
 		Singleton<UiManagerMenu>.Instance.LoadingScreenVisibility = true;
