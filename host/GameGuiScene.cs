@@ -33,10 +33,12 @@ public static class GameGuiScene
 		gui.tapToRideObject = SceneKit.Ui("TapToRide", root);
 		SceneKit.Text("Text", gui.tapToRideObject.transform, "TAP TO RIDE").gameObject.AddComponent<AlphaPulseUIObject>();
 		Pause(gui, root);
-		// In a race the bar shows no home/back button (UiMainBar.SetVisual places them in the menu only).
+		// In a race the bar shows no home/back button (UiMainBar.SetVisual places them in the menu only), and no STORE: its
+		// button switches the menu's screens.
 		gui.uiMainBar = MenuScene.MainBar(root);
 		gui.uiMainBar.buttonHome.SetActive(false);
 		gui.uiMainBar.buttonBack.SetActive(false);
+		gui.uiMainBar.transform.FindChild("ButtonStore").gameObject.SetActive(false);
 		Fade fade = gui.uiMainBar.gameObject.AddComponent<Fade>();
 		fade.visibleBool = gui.uiMainBar.animator;
 		After(gui, root);

@@ -142,7 +142,7 @@ public static class LevelScenes
 		for (int i = 0; i < 1 + index / 6; i++)
 		{
 			GameObject police = AgentCar("PoliceCar" + (i + 1), "Enemy", i == 0 ? -20f : 20f, 22f, 8f);
-			police.AddComponent<PathfindingCarFollow>().vehicleType = i + 1;
+			SceneKit.Apply(police.AddComponent<PathfindingCarFollow>(), "levels.json", "PathfindingCarFollow").vehicleType = i + 1;
 		}
 		GameObject roamer = AgentCar("RoamingCar", "Civil", -15f, -15f, 5f);
 		PathfindingRandomRoam roam = roamer.AddComponent<PathfindingRandomRoam>();

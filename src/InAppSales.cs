@@ -1,8 +1,9 @@
 using System;
 
 /// <summary>
-/// The one-time in-app sale: ActivateInApp1Sale opens a window of saleHours from that moment and
-/// queues the sale popup; later calls change nothing.
+/// The one-time in-app sale: ActivateInApp1Sale opens a window of saleHours from that moment; later
+/// calls change nothing. The sale popup opens once, the next time the menu is on screen (its BUY
+/// shows the menu's loading screen).
 /// </summary>
 public class InAppSales : Singleton<InAppSales>
 {
@@ -16,8 +17,19 @@ public class InAppSales : Singleton<InAppSales>
 
 		data.inApp1SaleActivated = true;
 		data.inApp1SaleTime = DateTime.UtcNow;
-		data.wasShowedInApp1SalePopUp = true;
-		Singleton<PopupManager>.Instance.ShowInApp1SalePopup();
+	}
+
+	/// <summary>
+	/// Called when the menu is loaded.
+	/// </summary>
+	public void CheckInApp1SalePopUp()
+	{
+		SaveData data = Singleton<GameSettings>.Instance.data;
+		if (IsInApp1Available && !data.wasShowedInApp1SalePopUp)
+		{
+			data.wasShowedInApp1SalePopUp = true;
+			Singleton<PopupManager>.Instance.ShowInApp1SalePopup();
+		}
 	}
 
 	/// <summary>

@@ -1,8 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// A police car: its NavMeshAgent chases the player from the first tap on, at its speed slowed by the slowCops
-/// achievement. It holds still while the game is paused or CopFreezer has frozen it, and loses an invisible player.
+/// A police car: from the first tap on, its NavMeshAgent chases the player while the car's object collider (tag
+/// "ObjectCollider", which CopTime changes) is within its radar range, at its speed slowed by the slowCops achievement;
+/// the policeTrigger achievement shortens the range. It holds still while the game is paused or CopFreezer has frozen it,
+/// and loses an invisible player.
 /// </summary>
 public class PathfindingCarFollow : MonoBehaviour
 {
@@ -11,6 +13,7 @@ public class PathfindingCarFollow : MonoBehaviour
 	public float nmAgentOrigSpeed;
 	[Tooltip("Higher types are the tank's preferred targets")]
 	public int vehicleType;
+	public float radarRange;
 
 	private Transform myTransform;
 	private bool isFrozen;
@@ -31,13 +34,16 @@ public class PathfindingCarFollow : MonoBehaviour
 		}
 		nmAgentOrigSpeed = nmAgent.speed * (1f - Singleton<AchievementsPreferences>.Instance.GetAchievementValue(AchievementType.slowCops));
 		nmAgent.speed = nmAgentOrigSpeed;
+		radarRange *= 1f - Singleton<AchievementsPreferences>.Instance.GetAchievementValue(AchievementType.policeTrigger);
 	}
 
 	void Update()
 	{
 		nmAgent.enabled = GameController.IsGameStarted && !GameController.isPaused && !isFrozen;
 		Car player = Singleton<GameController>.Instance.CarScript;
-		if (nmAgent.enabled && player != null && !player.isInvisible) {
+		GameObject target = GameObject.FindWithTag("ObjectCollider");
+		if (nmAgent.enabled && player != null && !player.isInvisible && target != null
+			&& Vector3.Distance(myTransform.position, target.transform.position) <= radarRange) {
 			nmAgent.destination = player.MyTransform.position;
 		}
 	}

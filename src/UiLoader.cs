@@ -58,6 +58,7 @@ public class UiLoader : Singleton<UiLoader>
 	public void MenuLoaded()
 	{
 		sceneLoaded = SceneType.Menu;
+		Singleton<InAppSales>.Instance.CheckInApp1SalePopUp();
 	}
 
 	public void GameLoaded()

@@ -43,15 +43,16 @@ public class GarageTests
 		Harness.Do("run 1.5", "tap OkButton Press", "run 1", "touch", "run 3");
 	}
 
-	// The in-app sale popup opens after the first unfinished ride; other popups queue behind it.
+	// The in-app sale starts after the first unfinished ride; its popup opens on the next menu, other popups queue behind it.
 	static void CloseSalePopup()
 	{
 		Harness.Do("tap InApp1SalePopUp/CloseButton Press", "run 0.5");
 	}
 
-	static void ToLobby()
+	static void ToLobby(bool salePopup = false)
 	{
 		Harness.Do("tap MenuButton Press", "run 2");
+		if (salePopup) CloseSalePopup();
 		if (Singleton<UiManagerMenu>.Instance.CurrentScreen != UiManagerMenu.Screens.Lobby)
 			Harness.Do("tap ButtonBack Press", "run 1");
 	}
@@ -71,11 +72,14 @@ public class GarageTests
 		Assert.False(level.rewards[2].isRewarded);
 		Assert.Equal(LevelState.locked, Gs.LevelPreferences.levelSettings[1].state);
 		Assert.True(Gs.data.inApp1SaleActivated);
-		Assert.Contains("InApp1SalePopUp/Title: SPECIAL OFFER", Harness.Screen());
+		Assert.DoesNotContain("SPECIAL OFFER", Harness.Screen());   // the sale popup waits for the menu
 		Harness.Do("quit");
 
 		Harness.Boot(save);
-		Harness.Do("run 2", "tap ClaimButton Press", "run 1", "tap MenuCanvas/MainMenu/PlayButton Press", "run 1");
+		Harness.Do("run 2");
+		Assert.Contains("InApp1SalePopUp/Title: SPECIAL OFFER", Harness.Screen());
+		CloseSalePopup();
+		Harness.Do("tap ClaimButton Press", "run 1", "tap MenuCanvas/MainMenu/PlayButton Press", "run 1");
 		int coins = Gs.data.coins;
 		Play(0);
 		Ride(30);
@@ -93,11 +97,10 @@ public class GarageTests
 		StartInLobby();
 		Play(10);
 		Ride(3);
-		CloseSalePopup();
 		int coins = Gs.data.coins;
 		Assert.Equal(1, Gs.data.notFinishedLevel10Count);
 		Assert.False(Gs.data.gotFreeCarLevel10);
-		ToLobby();
+		ToLobby(true);
 		Play(10);
 		Ride(1);
 		Assert.Equal(coins + Collected, (int)Gs.data.coins);   // no goal reached
@@ -151,7 +154,6 @@ public class GarageTests
 		Ride(1);
 		Assert.Contains("CarOffer/Unlocked/CarPrice: " + price, Harness.Screen());
 		int before = Gs.data.coins;
-		CloseSalePopup();
 		Harness.Do("tap BuyCarButton Press", "run 2");
 		Assert.Equal(buys, Cars.carSettings[offered].state == CarState.bought);
 		if (buys)
@@ -202,11 +204,11 @@ public class GarageTests
 		SetCars(CarState.bought, CarState.bought, CarState.bought, CarState.bought, CarState.earlyAccess);
 		Play(3);
 		Ride(25);   // the UnlockCarPrice goal: car 4 unlocked, 8000 coins, half price 4000 is out of reach
-		CloseSalePopup();
 		Assert.True(Cars.carSaleManager.IsActive);
 		Assert.Equal(4, Cars.carSaleManager.CarIndex);
 		Assert.Equal(4000, Cars.carSaleManager.SalePrice);
 		Harness.Do("tap MenuButton Press", "run 2");
+		CloseSalePopup();
 		Assert.Equal(UiManagerMenu.Screens.StoreCars, Singleton<UiManagerMenu>.Instance.CurrentScreen);
 		Assert.Contains("Car4/BuyButton/Text: 4 000", Harness.Screen());
 		Button battery = GameObject.Find("MenuCanvas/MainBar/ButtonBattery").GetComponent<Button>();

@@ -146,6 +146,9 @@ public class MenuTests
 			"[{\"id\":\"coins_pack_1\",\"formattedPrice\":\"$2\"},{\"id\":\"coins_pack_1_sale\",\"formattedPrice\":\"$1\"}]");
 		Singleton<InAppSales>.Instance.ActivateInApp1Sale();
 		Harness.Do("run 0.5");
+		Assert.False(Open("InApp1SalePopUp"));
+		Singleton<UiLoader>.Instance.LoadMenu(UiManagerMenu.Screens.MainMenu);   // it opens on the next menu, once
+		Harness.Do("run 1");
 		Assert.Matches("^23:59:[0-5]\\d$", Txt("InApp1SalePopUp/Time"));
 		Assert.Equal("10 000", Txt("InApp1SalePopUp/CoinReward"));
 		Assert.Equal("$2", Txt("InApp1SalePopUp/OldPrice"));
@@ -154,6 +157,9 @@ public class MenuTests
 		Harness.Do("tap InApp1SalePopUp/BuyButton Press", "run 0.5");
 		Assert.True(Menu.LoadingScreenVisibility);
 		Assert.Equal(coins, (int)Gs.data.coins);   // the billing stand-in answers unpaid
+		Singleton<UiLoader>.Instance.LoadMenu(UiManagerMenu.Screens.MainMenu);
+		Harness.Do("run 1");
+		Assert.False(Open("InApp1SalePopUp"));
 
 		Pm.ShowInApp1SalePopup();
 		Harness.Do("run 0.5");
@@ -268,6 +274,7 @@ public class MenuTests
 		Harness.Do("run 2");
 		Gs.data.carSale.foundCar = carSale;
 		Gs.data.carSale.carIndex = 4;
+		Assert.False(Active("MainBar/ButtonStore"));   // STORE switches the menu's screens
 		Harness.Do("tap MainBar " + button, "run 3");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(screen, Menu.CurrentScreen);

@@ -228,7 +228,6 @@ public class RaceScreenTests
 		Assert.Equal(Functions.GetCurrencyFormat(1500), Gui.carPrice.text);
 
 		Assert.True(Gs.data.carIconNotification.show && Gs.data.carIconNotification.hasEnoughtCoins);   // PICKUP is affordable
-		Harness.Do("tap InApp1SalePopUp/CloseButton Press", "run 0.5");   // the sale popup covers the after screen
 		if (buyOfferedCar) {
 			int coins = Gs.data.coins;
 			Harness.Do("tap BuyCarButton Press");
@@ -257,7 +256,6 @@ public class RaceScreenTests
 		QuitToAfterScreen();
 		Harness.Do("run 8");
 		Assert.NotNull(gui.snapshotImage.texture);
-		Harness.Do("tap InApp1SalePopUp/CloseButton Press", "run 0.5");
 		StringWriter log = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(log);   // the JNI stand-in logs each call

@@ -126,6 +126,9 @@ public class TrafficTests
 		PathfindingCarFollow police = Police;
 		Assert.False(police.nmAgent.enabled);
 		Harness.Do("touch", "steer left", "run 0.2", "steer none");
+		Assert.Equal(Vector3.zero, police.GetVelocity());   // the car is beyond its radar range of 30
+		RunUntil(() => Vector3.Distance(CarScript.MyTransform.position, police.MyTransform.position) < 29f, 2f);
+		Harness.Do("run 0.0333");
 		Vector3 toCar = (CarScript.MyTransform.position - police.MyTransform.position).normalized;
 		Assert.InRange(Vector3.Dot(police.GetVelocity() / 8f, toCar), 0.95f, 1.01f);
 
@@ -144,6 +147,16 @@ public class TrafficTests
 		Singleton<PowerUpManager>.Instance.DeactivatePowerUp();
 		Harness.Do("run 0.5");
 		Assert.NotEqual(held, police.MyTransform.position);
+
+		police.MyTransform.position = CarScript.MyTransform.position + new Vector3(10f, 0f, 0f);   // well within its range
+		Singleton<PowerUpManager>.Instance.ActivatePowerUp(PowerUpType.CopTime, CarScript);   // the cop form is let be
+		Harness.Do("run 0.0333");
+		Vector3 lastSeen = police.nmAgent.destination;
+		Harness.Do("run 0.2");
+		Assert.Equal(lastSeen, police.nmAgent.destination);
+		Singleton<PowerUpManager>.Instance.DeactivatePowerUp();
+		Harness.Do("run 0.0333");
+		Assert.InRange(Vector3.Distance(CarScript.MyTransform.position, police.nmAgent.destination), 0f, 1f);   // after it again
 	}
 
 	[Fact]
@@ -153,12 +166,14 @@ public class TrafficTests
 		Harness.Do("run 2");
 		AchievementsPreferences ach = Singleton<AchievementsPreferences>.Instance;
 		foreach (AchievementSettings a in ach.achievementSettings)
-			if (a.type == AchievementType.slowCops || a.type == AchievementType.cisternColliderUpgrade) a.state = AchievementState.claimed;
+			if (a.type == AchievementType.slowCops || a.type == AchievementType.cisternColliderUpgrade || a.type == AchievementType.policeTrigger)
+				a.state = AchievementState.claimed;
 		ach.Save();
 		ach.Load();
 		Singleton<UiLoader>.Instance.LoadLevel();
 		Harness.Do("run 2");
 		Assert.Equal(7.2f, Police.nmAgent.speed, 3);
+		Assert.Equal(24f, Police.radarRange, 3);   // SHORTER POLICE RADAR: 20% off 30
 		Assert.True(Vector3.Distance(new Vector3(3.5f, 1.2f, 5.5f) * 1.2f, Cars[0].GetComponent<BoxCollider>().size) < 1e-4f);
 	}
 
