@@ -95,13 +95,7 @@ namespace UnityEngine
 		internal static Object Instantiate(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = original as GameObject ?? (original as Component)?.go;
-			if (src == null)
-			{
-				Object o = original.CloneShallow();
-				o.name = original.name + "(Clone)";
-				return o;
-			}
+			GameObject src = original as GameObject ?? ((Component)original).go;
 			var map = new Dictionary<Object, Object>();
 			var order = new List<Component>();
 			GameObject root;

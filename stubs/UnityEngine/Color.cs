@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Color (Unity 5 API): an RGBA colour of floats with Unity's constants and formulas.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -30,12 +29,5 @@ namespace UnityEngine
 			return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
 		}
 		public static bool operator !=(Color l, Color r) { return !(l == r); }
-
-		public override bool Equals(object other) { return other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a); }
-		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
 	}
 }

@@ -27,8 +27,7 @@ namespace UnityEngine
 		internal static float deltaTime = 1f / 30f;
 		internal static bool inFrame, pendingWake;
 		internal static string loadedLevelName = "";
-		internal static int screenWidth = 1080, screenHeight = 1920, sleepTimeout = SleepTimeout.SystemSetting;
-		internal static bool fullScreen = true;
+		internal static int screenWidth = 1080, screenHeight = 1920;
 
 		static readonly HashSet<KeyCode> nextKeys = new HashSet<KeyCode>();
 		internal static readonly HashSet<KeyCode> frameKeys = new HashSet<KeyCode>();
@@ -56,7 +55,7 @@ namespace UnityEngine
 			objects.Clear(); coroutines.Clear(); resources.Clear(); destroys.Clear(); scenes.Clear();
 			asyncLoads.Clear(); endOfFrameLoads.Clear(); busy = 0; nextKeys.Clear(); frameKeys.Clear(); Errors.Clear();
 			deferDepth = 0; frameCount = 0; time = 0; deltaTime = 1f / 30f; inFrame = pendingWake = false; targetFrameRate = -1;
-			loadedLevelName = ""; screenWidth = 1080; screenHeight = 1920; sleepTimeout = SleepTimeout.SystemSetting; fullScreen = true;
+			loadedLevelName = ""; screenWidth = 1080; screenHeight = 1920;
 			nextMouseDown = frameMouseDown = mouseHeld = false; mousePosition = Vector3.zero;
 			PersistentDataPath = DefaultDataPath;
 			InternetReachability = NetworkReachability.NotReachable;

@@ -52,7 +52,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
-			if (type == typeof(RectTransform)) return transform is RectTransform rt ? rt : transform.MakeRect();
 			if (type == typeof(Transform)) return transform;
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Material (Unity 5 API): no shader runs; the colour, texture, keywords and float
-// properties are kept.
+// Stand-in for UnityEngine.Material (Unity 5 API): no shader runs; the colour, keywords and float properties are kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,7 +6,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 		HashSet<string> keywords = new HashSet<string>();
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		internal Renderer owner;   // the renderer whose own copy this is (Renderer.material)
@@ -16,7 +14,6 @@ namespace UnityEngine
 		{
 			name = source.name;
 			color = source.color;
-			mainTexture = source.mainTexture;
 			keywords = new HashSet<string>(source.keywords);
 			floats = new Dictionary<string, float>(source.floats);
 		}

@@ -46,15 +46,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, true, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-		// Shallow copy for plain assets (materials, clips...); GameObjects and components are cloned by Cloner.
-		internal Object CloneShallow()
-		{
-			Object o = (Object)MemberwiseClone();
-			o.id = ++nextId;
-			o.destroyed = false;
-			return o;
-		}
-
 		public static Object FindObjectOfType(Type type)
 		{
 			Object[] all = FindObjectsOfType(type);

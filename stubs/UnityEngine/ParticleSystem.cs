@@ -5,7 +5,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true, playOnAwake = true;
-		public float startSize = 1f, startSpeed = 5f;
+		public float startSize = 1f;
 		public Color startColor = Color.white;
 		bool playing, paused;
 		int count;

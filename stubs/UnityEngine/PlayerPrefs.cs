@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs (Unity 5 API): int/float/string values kept in memory and written to one file,
+// Stand-in for UnityEngine.PlayerPrefs (Unity 5 API): int/string values kept in memory and written to one file,
 // playerprefs.json under Application.persistentDataPath, on Save() (and when the application quits).
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,7 @@ namespace UnityEngine
 				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(loadedFrom)))
 					foreach (JsonProperty section in doc.RootElement.EnumerateObject())
 						foreach (JsonProperty p in section.Value.EnumerateObject())
-							values[p.Name] = section.Name == "int" ? p.Value.GetInt32() : section.Name == "float" ? p.Value.GetSingle() : (object)p.Value.GetString();
+							values[p.Name] = section.Name == "int" ? p.Value.GetInt32() : (object)p.Value.GetString();
 				return values;
 			}
 		}
@@ -47,13 +47,12 @@ namespace UnityEngine
 				using (var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true }))
 				{
 					w.WriteStartObject();
-					foreach (string section in new[] { "int", "float", "string" })
+					foreach (string section in new[] { "int", "string" })
 					{
 						w.WriteStartObject(section);
 						foreach (KeyValuePair<string, object> kv in all)
 						{
 							if (section == "int" && kv.Value is int i) w.WriteNumber(kv.Key, i);
-							else if (section == "float" && kv.Value is float f) w.WriteNumber(kv.Key, f);
 							else if (section == "string" && kv.Value is string s) w.WriteString(kv.Key, s);
 						}
 						w.WriteEndObject();

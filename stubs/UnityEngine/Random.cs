@@ -3,10 +3,9 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static int seedValue;
 		static System.Random rng = new System.Random(0);
 
-		public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
+		public static int seed { set { rng = new System.Random(value); } }
 
 		public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
 

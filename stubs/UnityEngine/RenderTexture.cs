@@ -3,9 +3,7 @@ namespace UnityEngine
 {
 	public class RenderTexture : Texture
 	{
-		public int depth;
-
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 
 		// The target that ReadPixels reads from (null: the screen).
 		public static RenderTexture active { get; set; }

@@ -6,17 +6,9 @@ namespace UnityEngine
 	{
 		Material[] shared = new Material[0];
 
-		public Material sharedMaterial
-		{
-			get { return shared.Length > 0 ? shared[0] : null; }
-			set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; }
-		}
+		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } }
 
-		public Material material
-		{
-			get { if (shared.Length == 0) shared = new Material[1]; return Own(0); }
-			set { sharedMaterial = value; }
-		}
+		public Material material { get { if (shared.Length == 0) shared = new Material[1]; return Own(0); } }
 
 		Material Own(int i)
 		{

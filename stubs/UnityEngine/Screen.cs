@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		public static int width { get { return Engine.screenWidth; } }
 		public static int height { get { return Engine.screenHeight; } }
-		public static bool fullScreen { get { return Engine.fullScreen; } set { Engine.fullScreen = value; } }
-		public static int sleepTimeout { get { return Engine.sleepTimeout; } set { Engine.sleepTimeout = value; } }
+		public static bool fullScreen { private get; set; }
+		public static int sleepTimeout { private get; set; }
 	}
 }

@@ -9,8 +9,8 @@ namespace UnityEngine.UI
 
 		public Color color { get { return m_Color; } set { m_Color = value; } }
 
-		// A UI element lives on a RectTransform (an object made with a plain Transform gets one, as in Unity).
-		public RectTransform rectTransform { get { return (RectTransform)gameObject.AddComponent(typeof(RectTransform)); } }
+		// A UI element lives on a RectTransform.
+		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 
 		// Marks the element for redrawing; as nothing is drawn here, there is nothing to redo.
 		public virtual void SetAllDirty() { }
