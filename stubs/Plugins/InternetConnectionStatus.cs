@@ -1,7 +1,6 @@
 // Stands in for the Brarozo services' connectivity monitor. The internet connection follows
 // Application.internetReachability; the Brarozo server is never online, as no such server is here.
-// Listeners are kept; with no server and no monitor running, no change is ever reported to them.
-using System.Collections.Generic;
+// With no server and no monitor running, no change is ever reported, so listeners are not kept.
 using UnityEngine;
 
 public static class InternetConnectionStatus
@@ -13,17 +12,12 @@ public static class InternetConnectionStatus
 		void InternetReachabilityChanged(NetworkReachability oldInternetReachability, NetworkReachability newInternetReachability);
 	}
 
-	private static List<Listener> listeners = new List<Listener>();
-
 	public static void RegisterListener(Listener listener)
 	{
-		if (!listeners.Contains(listener))
-			listeners.Add(listener);
 	}
 
 	public static void UnregisterListener(Listener listener)
 	{
-		listeners.Remove(listener);
 	}
 
 	public static bool IsInternetConnection()

@@ -1,5 +1,5 @@
 // Stands in for MiniJSON, the small JSON reader and writer the scripts import (AndroidTools, AndroidPlugin).
-// Written from its callers; it hands on to System.Text.Json and keeps MiniJSON's shapes: objects are
+// It hands on to System.Text.Json and keeps MiniJSON's shapes: objects are
 // Dictionary<string, object>, arrays List<object>, integers long, other numbers double, then string, bool and null.
 using System;
 using System.Collections;

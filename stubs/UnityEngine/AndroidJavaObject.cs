@@ -36,7 +36,5 @@ namespace UnityEngine
 			string list = args == null ? "" : "(" + string.Join(", ", args.Select(a => a is string ? "\"" + a + "\"" : a == null ? "null" : a.ToString())) + ")";
 			Debug.Log("[Android] " + className + " " + member + list);
 		}
-
-		public override string ToString() { return "AndroidJavaObject " + className; }
 	}
 }
