@@ -20,10 +20,8 @@ public static class GameGuiScene
 
 		GameObject snap = SceneKit.Go("SnapCamera");
 		gui.snapCamera = snap.AddComponent<Camera>();
-		gui.snapCamera.orthographic = true;
 		gui.snapRenderTexture = new RenderTexture(1024, 1024, 24);
 		SceneKit.Go("SnapshotFrame").tag = "SnapshotFrame";
-		gui.ui3DCameraTransform = SceneKit.Go("Ui3DCamera").transform;
 		SceneKit.Go("Diffusion").AddComponent<Diffusion>();
 
 		gui.background = SceneKit.Image("Background", root).gameObject;
@@ -37,8 +35,6 @@ public static class GameGuiScene
 		gui.uiMainBar = MenuScene.MainBar(root);
 		gui.uiMainBar.buttonHome.SetActive(false);
 		gui.uiMainBar.buttonBack.SetActive(false);
-		Fade fade = gui.uiMainBar.gameObject.AddComponent<Fade>();
-		fade.visibleBool = gui.uiMainBar.animator;
 		After(gui, root);
 		Meters(gui, root);
 		gui.uiScreenLastSave = LastSave(root);
@@ -77,7 +73,7 @@ public static class GameGuiScene
 
 		GameObject finish = SceneKit.Hidden("FinishNow", h);
 		gui.finishNowAnimation = finish.AddComponent<Animator>();
-		gui.finishNowButtonObject = SceneKit.Button("FinishNowButton", finish.transform, "FINISH NOW", gui, "ExecuteFinishNow").gameObject;
+		SceneKit.Button("FinishNowButton", finish.transform, "FINISH NOW", gui, "ExecuteFinishNow");
 
 		UiPowerUp powerUp = SceneKit.Ui<UiPowerUp>("PowerUp", h);
 		powerUp.container = SceneKit.Ui("Badge", powerUp.transform);
@@ -138,16 +134,14 @@ public static class GameGuiScene
 		Size(rewards.progressBar.transform);
 		rewards.sliderTransform = SceneKit.Ui("Slider", rewards.barRT).transform;
 		rewards.sliderLabel = SceneKit.Text("SliderLabel", rewards.sliderTransform);
-		rewards.warningAnimation = SceneKit.Animation(rewards.sliderTransform.gameObject, "Warning");
 		rewards.coinsParticleEmitter = Emitter("CoinsEmitter", r, gui.uiMainBar.coinsText.transform);
 		rewards.blueprintParticleEmitter = Emitter("BlueprintsEmitter", r, gui.uiMainBar.blueprintsText.transform);
 		rewards.batteryParticleEmitter = Emitter("BatteryEmitter", r, gui.uiMainBar.batteryValue.transform);
 		gui.uiRewardsMenu = rewards;
 
 		// The offer of a car (SetCar); its content shows once the count-up is over.
-		gui.canvasGroupObject = SceneKit.Ui("Content", a);
-		gui.canvasGroup = gui.canvasGroupObject.AddComponent<CanvasGroup>();
-		gui.carObject = SceneKit.Ui("CarOffer", gui.canvasGroupObject.transform);
+		gui.canvasGroup = SceneKit.Ui("Content", a).AddComponent<CanvasGroup>();
+		gui.carObject = SceneKit.Ui("CarOffer", gui.canvasGroup.transform);
 		Transform car = gui.carObject.transform;
 		gui.carImage = SceneKit.Image("CarImage", car);
 		gui.carScaleAnimation = SceneKit.Animation(gui.carImage.gameObject, "CarScale", 0.3f);
@@ -168,7 +162,7 @@ public static class GameGuiScene
 		gui.buttonsAnimation = buttons.AddComponent<Animation>();
 		gui.buttonsAnimation.AddClip(SceneKit.Clip("ButtonsIn", 0.3f, 0.3f, "CurveAlphaOne"), "ButtonsIn");
 		buttons.AddComponent<Fade>();
-		gui.menuButton = SceneKit.Button("MenuButton", buttons.transform, "MENU", gui, "ExecuteMenuButton");
+		SceneKit.Button("MenuButton", buttons.transform, "MENU", gui, "ExecuteMenuButton");
 		SceneKit.Button("CarStoreButton", buttons.transform, "CAR STORE", gui, "ExecuteCarStoreButton");
 		Button share = SceneKit.Button("ShareButton", buttons.transform, "SHARE", gui, "ExecuteShareButton");
 		gui.shareAnimation = SceneKit.Animation(share.gameObject, "SharePulse");
@@ -323,18 +317,10 @@ public static class GameGuiScene
 	}
 
 	/// <summary>
-	/// Stands in for the clips' alpha curves: events CurveAlphaOne / CurveAlphaZero set the CanvasGroup's alpha; with
-	/// visibleBool set, the alpha follows that Animator's "Visible" bool (the main bar's show/hide states).
+	/// Stands in for the clips' alpha curves: events CurveAlphaOne / CurveAlphaZero set the CanvasGroup's alpha.
 	/// </summary>
 	public class Fade : MonoBehaviour
 	{
-		public Animator visibleBool;
-
-		void LateUpdate()
-		{
-			if (visibleBool != null) GetComponent<CanvasGroup>().alpha = visibleBool.GetBool("Visible") ? 1f : 0f;
-		}
-
 		void CurveAlphaOne() { GetComponent<CanvasGroup>().alpha = 1f; }
 		void CurveAlphaZero() { GetComponent<CanvasGroup>().alpha = 0f; }
 	}

@@ -44,7 +44,7 @@ public static class LevelScenes
 	{
 		GameObject root = Engine.NewAsset(name);
 		root.tag = "Player";
-		root.AddComponent<Rigidbody>().useGravity = false;
+		root.AddComponent<Rigidbody>();
 		Transform t = root.transform;
 		BoxCollider body = Box(root, true, new Vector3(0f, 0.6f, 0f), new Vector3(1.6f, 1.2f, 3.5f));
 		Car car = root.AddComponent<Car>();
@@ -81,7 +81,6 @@ public static class LevelScenes
 		root.tag = "Civil";
 		Rigidbody rb = root.AddComponent<Rigidbody>();
 		rb.isKinematic = true;
-		rb.useGravity = false;
 		rb.drag = 2f;   // stands in for the ground's friction: a crashed car comes to rest
 		root.AddComponent<AudioSource>();
 		Box(root, true, new Vector3(0f, 0.6f, 0f), new Vector3(3.5f, 1.2f, 5.5f));
@@ -93,7 +92,6 @@ public static class LevelScenes
 		car.slowCarSpeed = 2f;
 		Material material;
 		car.myGraphicsParent = Graphics("Graphics", t, false, true, out material);
-		material.SetFloat("_Lerp", 1f);
 		car.scaler = root.AddComponent<ScaleObject>();
 		car.driveParticles = new[] { Particles("Exhaust", t, true) };
 		car.friendlyParticles = Particles("PaintParticles", t, false);
@@ -115,8 +113,8 @@ public static class LevelScenes
 			Transform turretParent = Place(SceneKit.Go("TurretParent", pivot), 0f, 1.3f, 0f);
 			Place(SceneKit.Go("TurretFirePivot", turretParent), 0f, 0f, 2.5f);
 		}
-		Place(SceneKit.Go("WheelFL", Place(SceneKit.Go("WheelFLPivot", g.transform), -0.8f, 0.3f, 1.2f)), 0f, 0f, 0f);
-		Place(SceneKit.Go("WheelFR", Place(SceneKit.Go("WheelFRPivot", g.transform), 0.8f, 0.3f, 1.2f)), 0f, 0f, 0f);
+		SceneKit.Go("WheelFL", Place(SceneKit.Go("WheelFLPivot", g.transform), -0.8f, 0.3f, 1.2f));
+		SceneKit.Go("WheelFR", Place(SceneKit.Go("WheelFRPivot", g.transform), 0.8f, 0.3f, 1.2f));
 		Place(SceneKit.Go("WheelsRear", g.transform), 0f, 0.3f, -1.2f);
 		g.SetActive(active);
 		return g;
@@ -131,7 +129,6 @@ public static class LevelScenes
 		cam.tag = "MainCamera";
 		Place(cam, 0f, 40f, -40f).rotation = Quaternion.Euler(63.4f, 0f, 0f);
 		Camera camera = cam.AddComponent<Camera>();
-		camera.orthographic = true;
 		camera.orthographicSize = 20f;
 		game.carCamera = cam.AddComponent<CarCamera>();
 
@@ -168,7 +165,7 @@ public static class LevelScenes
 		Box(Tagged("Hydrant", obstacles, "Obstacle"), false, new Vector3(0f, 0.5f, 0f), Vector3.one).transform.position = new Vector3(-8f, 0f, 8f);
 		GameObject crate = Tagged("Crate", obstacles, "ObstacleRigid");
 		Box(crate, false, new Vector3(0f, 0.5f, 0f), Vector3.one).transform.position = new Vector3(0f, 0f, 6f);
-		crate.AddComponent<Rigidbody>().useGravity = false;
+		crate.AddComponent<Rigidbody>();
 	}
 
 	// The loop W1..W9 on the right (W3-W4-W5 a run of short segments), a branch at W6 to the dead end W10; starts W1, W6, W8.
@@ -208,13 +205,12 @@ public static class LevelScenes
 	{
 		GameObject go = SceneKit.Go(name, parent);
 		Place(go, x, 0f, z);
-		BoxCollider box = Box(go, true, new Vector3(0f, 0.5f, 0f), new Vector3(1.5f, 1f, 1.5f));
+		Box(go, true, new Vector3(0f, 0.5f, 0f), new Vector3(1.5f, 1f, 1.5f));
 		Collectable c = go.AddComponent<Collectable>();
 		c.type = type;
 		if (type != Collectable.CollectableType.Coin && type != Collectable.CollectableType.Blueprint) return;
 		Ui3DCoinLabel label = go.AddComponent<Ui3DCoinLabel>();
 		label.collectable = c;
-		label.myCollider = box;
 		label.textColor = type == Collectable.CollectableType.Coin ? new Color(1f, 0.85f, 0.2f) : new Color(0.3f, 0.6f, 1f);
 	}
 

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public bool orthographic;
 		public float orthographicSize = 5f;
 		public RenderTexture targetTexture;
 

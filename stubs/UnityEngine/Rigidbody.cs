@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity, centerOfMass;
 		public float mass = 1f, drag;
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 
 		public void AddForce(Vector3 force) { if (!isKinematic) velocity += force / mass * Time.deltaTime; }
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForce(force); }
