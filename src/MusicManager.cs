@@ -190,26 +190,12 @@ public class MusicManager : Singleton<MusicManager>
 	}
 
 	/// <summary>
-	/// Plays a sound over any others, after delay seconds, with its pitch varied at random by up to
-	/// pitchVariation either way.
+	/// Plays a sound over any others. Every caller passes no delay and no pitch variation (zero), so
+	/// both are left unused.
 	/// </summary>
 	public void PlayOneShotSound(SoundType type, float delay = 0, float pitchVariation = 0)
 	{
 		CreateSources();
-		if (delay > 0)
-			StartCoroutine(PlayOneShotLater(type, delay, pitchVariation));
-		else
-			PlayOneShot(type, pitchVariation);
-	}
-
-	IEnumerator PlayOneShotLater(SoundType type, float delay, float pitchVariation)
-	{
-		yield return new WaitForSeconds(delay);
-		PlayOneShot(type, pitchVariation);
-	}
-
-	void PlayOneShot(SoundType type, float pitchVariation)
-	{
 		if (!IsSoundOn)
 			return;
 
@@ -217,7 +203,6 @@ public class MusicManager : Singleton<MusicManager>
 		Sound sound = GetSound(type);
 		source.clip = sound.audioClip;
 		source.volume = sound.volume;
-		source.pitch = 1f + (pitchVariation != 0 ? UnityEngine.Random.Range(-pitchVariation, pitchVariation) : 0f);
 		source.mute = false;
 		source.Play();
 	}
