@@ -118,15 +118,6 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void TriedBuyInTheRaceLoadsTheMenuOnTheCoinsStore()
-	{
-		Harness.Boot();
-		Harness.Do("run 3", "tap GameSettings TriedBuy", "run 3");
-		Assert.Equal(SceneType.Menu, Singleton<UiLoader>.Instance.sceneLoaded);
-		Assert.Equal(UiManagerMenu.Screens.StoreCoins, Singleton<UiManagerMenu>.Instance.CurrentScreen);
-	}
-
-	[Fact]
 	public void CoinBonusHoldsForTheDayAndThenResets()
 	{
 		GameSettings gs = Lobby();

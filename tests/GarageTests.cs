@@ -129,6 +129,7 @@ public class GarageTests
 		Harness.Do("tap UnlockItemPopup/YesButton Press", "run 0.5");
 		Assert.Equal(coins - 1500, (int)Gs.data.coins);
 		Assert.Equal(0, (int)Gs.data.blueprints);
+		Assert.Contains("Car2/SelectButton/Text: BUY", Harness.Screen());   // the store shows the unlocked car at once
 		Assert.Equal(new[] { CarState.bought, CarState.bought, CarState.unlocked, CarState.earlyAccess, CarState.locked, CarState.locked }, States());
 		Harness.Do("tap Car0/SelectButton Press", "tap Car1/SelectButton Press", "run 0.5");
 		Cars.order.Reverse();   // the lobby lists the bought cars in the garage's order
@@ -158,9 +159,9 @@ public class GarageTests
 		{
 			Assert.Equal(offered, Cars.selectedCarIndex);
 			Assert.Equal(before - int.Parse(price.Replace(" ", "")), (int)Gs.data.coins);
+			Harness.Do("tap MenuButton Press", "run 3");   // the bought car's notice is gone: the menu opens on the lobby
 		}
-		else
-			Assert.Equal(UiManagerMenu.Screens.StoreCoins, Singleton<UiManagerMenu>.Instance.CurrentScreen);
+		Assert.Equal(buys ? UiManagerMenu.Screens.Lobby : UiManagerMenu.Screens.StoreCoins, Singleton<UiManagerMenu>.Instance.CurrentScreen);
 	}
 
 	[Fact]
@@ -193,10 +194,8 @@ public class GarageTests
 		Assert.Equal(4, Cars.GetBoughtCars().Length);
 	}
 
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void UnlockingACarStartsASaleTheStoreAcceptsOrTheLeavingPopupRejects(bool accept)
+	[Fact]
+	public void UnlockingACarStartsASaleTheCarStoreAccepts()
 	{
 		StartInLobby();
 		SetCars(CarState.bought, CarState.bought, CarState.bought, CarState.bought, CarState.earlyAccess);
@@ -211,20 +210,11 @@ public class GarageTests
 		Assert.Contains("Car4/BuyButton/Text: 4 000", Harness.Screen());
 		Button battery = GameObject.Find("MenuCanvas/MainBar/ButtonBattery").GetComponent<Button>();
 		Assert.False(battery.interactable);
-		if (accept)
-		{
-			Gs.data.coins = 4000;
-			Harness.Do("tap Car4/BuyButton Press", "run 1");
-			Assert.Equal(CarState.bought, Cars.carSettings[4].state);
-			Assert.Equal(0, (int)Gs.data.coins);
-			Assert.Equal(1, Gs.data.carSale.boughtCarsCount);
-		}
-		else
-		{
-			Harness.Do("tap ButtonBack Press", "run 1", "tap LeavingCarSalePopup/YesButton Press", "run 1");
-			Assert.Equal(UiManagerMenu.Screens.Lobby, Singleton<UiManagerMenu>.Instance.CurrentScreen);
-			Assert.Equal(1, Gs.data.carSale.rejectedCarsCount);
-		}
+		Gs.data.coins = 4000;
+		Harness.Do("tap Car4/BuyButton Press", "run 1");
+		Assert.Equal(CarState.bought, Cars.carSettings[4].state);
+		Assert.Equal(0, (int)Gs.data.coins);
+		Assert.Equal(1, Gs.data.carSale.boughtCarsCount);
 		Assert.False(Cars.carSaleManager.IsActive);
 		Assert.True(battery.interactable);
 	}

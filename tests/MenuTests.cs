@@ -126,19 +126,6 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void UnlockPopupPaysBlueprintsUnlocksTheCarAndRefreshesTheStore()
-	{
-		SaveTests.InMenu();
-		Gs.data.blueprints = 12;
-		Harness.Do("tap PlayButton Press", "run 1", "tap ButtonStore Press", "run 1", "tap Car2/UnlockButton Press", "run 0.5");
-		Assert.Equal("10", Txt("UnlockItemPopup/Price"));
-		Harness.Do("tap UnlockItemPopup/YesButton Press", "run 0.5");
-		Assert.Equal(2, (int)Gs.data.blueprints);
-		Assert.Equal(CarState.unlocked, Gs.CarPreferences.carSettings[2].state);
-		Assert.Equal("BUY", Txt("Car2/SelectButton/Text"));
-	}
-
-	[Fact]
 	public void InAppSalePopupCountsDownAndClosesWhenTheSaleEnds()
 	{
 		SaveTests.InMenu();
@@ -259,16 +246,15 @@ public class MenuTests
 	}
 
 	[Theory]
-	[InlineData("ExecuteButtonBattery", false, UiManagerMenu.Screens.StoreBattery)]
-	[InlineData("ExecuteButtonBattery", true, UiManagerMenu.Screens.StoreCars)]
-	[InlineData("ExecuteButtonCoins", false, UiManagerMenu.Screens.StoreCoins)]
-	public void MainBarInTheRaceLoadsTheMenuOnItsStore(string button, bool carSale, UiManagerMenu.Screens screen)
+	[InlineData(false, UiManagerMenu.Screens.StoreBattery)]
+	[InlineData(true, UiManagerMenu.Screens.StoreCars)]
+	public void MainBarInTheRaceLoadsTheMenuOnItsStore(bool carSale, UiManagerMenu.Screens screen)
 	{
 		Harness.Boot();
 		Harness.Do("run 2");
 		Gs.data.carSale.foundCar = carSale;
 		Gs.data.carSale.carIndex = 4;
-		Harness.Do("tap MainBar " + button, "run 3");
+		Harness.Do("tap MainBar ExecuteButtonBattery", "run 3");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(screen, Menu.CurrentScreen);
 	}
@@ -291,6 +277,7 @@ public class MenuTests
 		Assert.Equal(UiManagerMenu.Screens.Lobby, Menu.CurrentScreen);
 		Assert.False(Gs.CarPreferences.carSaleManager.IsActive);
 		Assert.Equal(1, Gs.data.carSale.rejectedCarsCount);
+		Assert.True(Menu.uiMainBar.buttonBattery.interactable);   // the main bar opens the energy store again
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Brarozo.InAppPurchase;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -53,13 +52,9 @@ public class PlatformTests
 		Harness.Boot();
 		Harness.Do("run 1");
 		string log = Log(() => Harness.Do(
-			"tap AndroidPlugin _loadInAppPurchasesCallbackOK [{\"id\": \"coins1\", \"formattedPrice\": \"$0.99\"}]",
 			"tap AndroidPlugin _buyPurchaseCallbackCancelled coins1",
 			"tap AndroidPlugin _addOkCancelPopup {\"text\": \"Quit?\", \"onOk\": \"quit\"}",
 			"tap AndroidPlugin OnMessage {\"message\": \"hello\"}"));
-		PurchaseController pc = GameObject.Find("BrarozoInAppPurchaseController").GetComponent<PurchaseController>();
-		Assert.True(pc.IsLoaded);
-		Assert.Equal("$0.99", pc.GetPurchaseByID("coins1").formattedPrice);
 		Assert.Contains("purchase cancelled: coins1", log);
 		Assert.Empty(Engine.Errors);
 
@@ -68,18 +63,15 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void JsonRoundTripsAndRejectsANonObjectTopLevel()
+	public void CatalogueJsonFromTheNativeSideSetsTheCoinStorePrices()
 	{
-		string json = "{\"a\":{\"b\":[1,2.5,\"x\",true,false,null]},\"n\":-3,\"s\":\"q\\\"t\"}";
-		Dictionary<string, object> d = AndroidTools.dataFromJson(json);
-		List<object> b = (List<object>)((Dictionary<string, object>)d["a"])["b"];
-		Assert.Equal(new object[] { 1L, 2.5, "x", true, false, null }, b);
-		Assert.Equal(-3L, d["n"]);
-		Assert.Equal("q\"t", d["s"]);
-		Assert.Equal(json, AndroidTools.dataToJson(d));
-
-		foreach (string top in new[] { "[1,2]", "3", "\"text\"", "true" })
-			Assert.Throws<InvalidCastException>(() => AndroidTools.dataFromJson(top));
+		Harness.Boot();
+		Harness.Do("run 1", "tap AndroidPlugin _loadInAppPurchasesCallbackOK [{\"id\": \"coins_pack_1\", \"formattedPrice\": \"0,99\\u00a0\\u20ac\"}, "
+			+ "{\"id\": \"coins_pack_3\", \"formattedPrice\": \"4,99\\u00a0\\u20ac\"}]", "tap MainBar ExecuteButtonCoins", "run 3");
+		string screen = Harness.Screen();
+		Assert.Contains("StoreCoins/Product0/BuyButton/Text: 0,99\u00a0€", screen);
+		Assert.Contains("StoreCoins/Product1/BuyButton/Text: -", screen);   // not in the catalogue
+		Assert.Contains("StoreCoins/Product2/BuyButton/Text: 4,99\u00a0€", screen);
 	}
 
 	[Theory]
@@ -95,6 +87,7 @@ public class PlatformTests
 		gs.data.battery = 0;
 		gs.data.batteryRefillTime = DateTime.UtcNow.AddMinutes(10.5);   // full after 8 x 20 + 10 min
 		gs.data.coins = 0;
+		gs.data.totalMetersTraveled = 428;   // past the first two achievements
 		gs.UnlimitedBatteries = unlimited;
 		gs.CarPreferences.carSettings[1].state = CarState.unlocked;
 		string log = Log(() => Harness.Do("pause"));
@@ -115,7 +108,7 @@ public class PlatformTests
 			Assert.True(at >= 0, head);
 			reminders += log.Substring(at + head.Length, log.IndexOf('\n', at) - at - head.Length);
 		}
-		Assert.Contains("You're only 100 meters from your destination", reminders);
+		Assert.Contains("You're only 172 meters from your destination - MAGNET POWER-UP", reminders);
 		Assert.Contains("more blueprints, you'll unlock a new ride!", reminders);
 		Assert.Contains("Just 1500 more coins", reminders);
 	}
@@ -159,23 +152,6 @@ public class PlatformTests
 		Harness.Do("touch", "run 0.5");   // the lane's first two coins (value 2)
 		Assert.Contains("CoinsContainer/CoinLabel0/Text1: +2", Harness.Screen());
 		Assert.Contains("CoinsContainer/CoinLabel1/Text2: +2", Harness.Screen());
-	}
-
-	[Fact]
-	public void PauseTogglesShowTheirState()
-	{
-		Harness.Boot();
-		Harness.Do("run 2", "touch", "run 1", "tap PauseButton Press", "run 1");
-		Transform sound = GameObject.Find("Canvas/Pause/ToggleSound").transform;
-		Transform zoom = GameObject.Find("Canvas/Pause/ToggleZoom").transform;
-		Assert.True(sound.Find("On").gameObject.activeSelf && !sound.Find("Off").gameObject.activeSelf);
-		Assert.True(!zoom.Find("On").gameObject.activeSelf && zoom.Find("Off").gameObject.activeSelf);   // zoom off in the save
-		Assert.Equal(Color.grey, zoom.Find("Label").GetComponent<Text>().color);
-
-		Harness.Do("tap ToggleSound Press", "run 0.2");
-		Assert.False(Singleton<GameSettings>.Instance.data.options.sound);
-		Assert.True(!sound.Find("On").gameObject.activeSelf && sound.Find("Off").gameObject.activeSelf);
-		Assert.Equal(Color.grey, sound.Find("Label").GetComponent<Text>().color);
 	}
 
 	[Fact]

@@ -22,6 +22,10 @@ public class RaceScreenTests
 
 	static bool Active(string path) { return GameObject.Find(path) != null; }
 
+	// The pause toggle's mark for its state is shown and the other hidden (UiToggle).
+	static bool Shows(Transform toggle, string mark) { return toggle.Find(mark).gameObject.activeSelf && !toggle.Find(mark == "On" ? "Off" : "On").gameObject.activeSelf; }
+	static Color Label(Transform toggle) { return toggle.Find("Label").GetComponent<Text>().color; }
+
 	// Starts the ride, burns the fuel fast and waits for the last chance.
 	static void RideDry()
 	{
@@ -88,10 +92,16 @@ public class RaceScreenTests
 		Harness.Do("touch", "run 1", "tap PauseButton Press", "run 0.2");
 		Assert.True(GameController.isPaused && Active("Canvas/Pause"));
 		Assert.Null(Gui.snapCamera.targetTexture);   // nothing hit yet: no snapshot
+		Transform zoom = GameObject.Find("Canvas/Pause/ToggleZoom").transform, sound = GameObject.Find("Canvas/Pause/ToggleSound").transform;
+		Assert.True(Shows(zoom, "Off") && Shows(sound, "On"));   // the saved options
+		Assert.Equal(Color.grey, Label(zoom));
 
 		Harness.Do("tap ToggleZoom Press", "tap ToggleSound Press", "run 1");
 		Assert.True(Gs.data.options.zoomSize);
 		Assert.False(Gs.data.options.sound);
+		Assert.True(Shows(zoom, "On") && Shows(sound, "Off"));
+		Assert.Equal(Color.white, Label(zoom));
+		Assert.Equal(Color.grey, Label(sound));
 		Assert.True(Camera.main.orthographicSize > 21f);   // zooms out to sizeFar at once
 
 		Harness.Do("tap ResumeButton Press", "run 0.2");
@@ -174,38 +184,7 @@ public class RaceScreenTests
 	}
 
 	[Fact]
-	public void MetersFillDailyTaskAndAchievementThenClaim()
-	{
-		Harness.Boot();
-		Harness.Do("run 1");
-		DailyTaskPreferences dtp = Singleton<DailyTaskPreferences>.Instance;
-		dtp.Time = DateTime.UtcNow.AddSeconds(-1);
-		dtp.CurrentMeters = dtp.GeneratedMeters - 5;
-		Gs.data.totalMetersTraveled = 95;
-		Harness.Do("run 1", "touch", "run 2", "tap PauseButton Press", "run 0.2", "tap QuitButton Press", "run 0.5");
-		UiScreenMeters m = Gui.metersScreen.GetComponent<UiScreenMeters>();
-		Assert.Equal(Functions.GetMetersFormat(dtp.GeneratedMeters - 5), m.dtCurrentMeters.text);
-		Assert.Equal(Functions.GetMetersFormat(95), m.aCurrentMeters.text);
-		Harness.Do("run 3");
-		Assert.Equal(dtp.GeneratedMeters, dtp.CurrentMeters);
-		Assert.Equal(1f, m.dtProgressBar.fillAmount);
-		Assert.Equal(Functions.GetMetersFormat(100), m.aCurrentMeters.text);
-		Assert.Equal(1f, m.aProgressBar.fillAmount);
-
-		int coins = Gs.data.coins;
-		Harness.Do("tap ClaimDailyTaskButton Press", "tap ClaimAchievementButton Press", "run 0.5");
-		Assert.Equal(coins + 200, (int)Gs.data.coins);
-		Assert.StartsWith("11:59:", m.dtTimer.text);
-		Assert.Equal(AchievementState.claimed, Singleton<AchievementsPreferences>.Instance.achievementSettings[0].state);
-		RunUntil(() => Gui.myRaycaster.enabled, 5f);
-		Harness.Do("tap OkButton Press", "run 1");
-		Assert.True(Active("Canvas/After"));
-	}
-
-	[Theory]
-	[InlineData(false, "MenuCanvas/StoreCars")]
-	[InlineData(true, "MenuCanvas/Lobby")]
-	public void AfterScreenCountsUpOnceGrantsGoalsAndMovesTutorial(bool buyOfferedCar, string menuScreen)
+	public void AfterScreenCountsUpOnceGrantsGoalsAndMovesTutorial()
 	{
 		Harness.Boot();
 		Harness.Do("run 2", "touch", "run 2");
@@ -229,15 +208,8 @@ public class RaceScreenTests
 
 		Assert.True(Gs.data.carIconNotification.show && Gs.data.carIconNotification.hasEnoughtCoins);   // PICKUP is affordable
 		Harness.Do("tap InApp1SalePopUp/CloseButton Press", "run 0.5");   // the sale popup covers the after screen
-		if (buyOfferedCar) {
-			int coins = Gs.data.coins;
-			Harness.Do("tap BuyCarButton Press");
-			Assert.Equal(coins - 1500, (int)Gs.data.coins);
-			Assert.Equal(CarState.bought, Gs.CarPreferences.carSettings[1].state);
-			Assert.Equal(1, Gs.CarPreferences.selectedCarIndex);
-		}
 		Harness.Do("tap MenuButton Press", "run 3");
-		Assert.True(Active(menuScreen));
+		Assert.True(Active("MenuCanvas/StoreCars"));
 	}
 
 	[Fact]

@@ -145,20 +145,24 @@ public class RaceTests
 		Harness.Do("run 1");
 		CarScript.fuelConsumption = 5f;
 		NavMeshAgent police = GameObject.Find("PoliceCar1").GetComponent<NavMeshAgent>();
-		Transform traffic = UnityEngine.Object.FindObjectOfType<WaypointCarFollow>().transform;
-		Vector3 trafficAt = traffic.position;
+		PathfindingRandomRoam roamer = GameObject.Find("RoamingCar").GetComponent<PathfindingRandomRoam>();
+		Transform[] movers = UnityEngine.Object.FindObjectOfType<RouteController>().GetSpawnedCars().Select(c => c.transform)
+			.Concat(new[] { police.transform, roamer.transform }).ToArray();   // the traffic, the police and the roamer
+		Vector3[] before = movers.Select(t => t.position).ToArray();
 		Assert.Equal("OUT OF GAS!", Text("Canvas/Hud/OutOfGas/Text"));
 		Assert.Equal(Vector3.zero, Velocity);
 		Assert.Equal(0f, police.speed);
 		Harness.Do("run 2.5");
-		Assert.Equal(trafficAt, traffic.position);
+		Assert.Equal(before, movers.Select(t => t.position));
 		Assert.Equal("LAST CHANCE", Text("Canvas/LastSave/Title"));
 
 		Harness.Do("tap LastSaveBuyButton Press", "run 0.5", "steer left", "run 0.3");
 		Assert.Null(GameObject.Find("Canvas/Hud/OutOfGas"));
 		Assert.True(Velocity.magnitude > 5f);
 		Assert.Equal(8f, police.speed);
-		Assert.NotEqual(trafficAt, traffic.position);
+		Assert.Equal(5f, roamer.nmAgent.speed);
+		Assert.All(movers, t => Assert.NotEqual(before[Array.IndexOf(movers, t)], t.position));
+		Assert.Contains(roamer.nmAgent.destination, roamer.roamPoints.Select(p => p.position));   // roams from point to point
 		Assert.Equal(-CarScript.maxLeanAngle, Mathf.DeltaAngle(0f, Part("Graphics/Pivot").localEulerAngles.z), 1f);   // lean not lost (NaN)
 	}
 

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,6 +9,7 @@ public class RewardsTests
 	static DailyBonusPreferences Bonus { get { return Singleton<DailyBonusPreferences>.Instance; } }
 	static DailyTaskPreferences Task { get { return Singleton<DailyTaskPreferences>.Instance; } }
 	static AchievementsPreferences Ach { get { return Singleton<AchievementsPreferences>.Instance; } }
+	static UiScreenMeters Meters { get { return Singleton<GameController>.Instance.GuiGame.metersScreen.GetComponent<UiScreenMeters>(); } }
 
 	// A new player's first start rides the first level; the second start opens the menu.
 	static string ToMenu()
@@ -34,12 +33,12 @@ public class RewardsTests
 		Harness.Do("run 3");
 	}
 
-	// The first start's ride, ended after a few seconds; the meters screen follows.
-	static void RideToMeters()
+	// The first start's ride, ended after a few seconds; the meters screen follows (its count-up is done after 4 s).
+	static void RideToMeters(string run = "run 4")
 	{
 		Harness.Do("touch", "run 3");
 		Singleton<GameController>.Instance.SetGameOver(false);
-		Harness.Do("run 4");
+		Harness.Do(run);
 	}
 
 	static bool Playing(string sound)
@@ -115,9 +114,12 @@ public class RewardsTests
 		Task.GeneratedMeters = 500;
 		Task.CurrentMeters = 490;
 		int coins = Gs.data.coins;
-		RideToMeters();
+		RideToMeters("run 1");
+		Assert.Contains("DailyTask/Marker/CurrentMeters: 490 m", Harness.Screen());   // counts up from the stored meters
+		Harness.Do("run 3");
 		Assert.Equal(500, Task.CurrentMeters);
 		Assert.Contains("DailyTask/Marker/CurrentMeters: 500 m", Harness.Screen());
+		Assert.Equal(1f, Meters.dtProgressBar.fillAmount);
 
 		Harness.Do("tap ClaimDailyTaskButton Press", "run 1");
 		Assert.Equal(coins + 200, (int)Gs.data.coins);
@@ -159,6 +161,8 @@ public class RewardsTests
 		RideToMeters();
 		string screen = Harness.Screen();
 		Assert.Contains("Achievement/Main/Count: 1 / 26", screen);
+		Assert.Contains("Achievement/Main/Marker/CurrentMeters: 100 m", screen);   // held at the achievement's distance
+		Assert.Equal(1f, Meters.aProgressBar.fillAmount);
 		Assert.Contains("PowerUpReward/Text: BRUSH UP POWER-UP", screen);
 		Assert.False(Singleton<PowerUpManager>.Instance.IsPowerUpUnlocked(PowerUpType.BrushUP));
 
@@ -221,18 +225,5 @@ public class RewardsTests
 		AchievementSettings a = new AchievementSettings(type);
 		a.value = value;
 		Assert.Equal(text, a.GetRewardString());
-	}
-
-	[Fact]
-	public void NotificationNamesTheNextAchievementNotYetReached()
-	{
-		ToMenu();
-		Gs.data.totalMetersTraveled = 428;
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { Harness.Do("pause"); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("You're only 172 meters from your destination - MAGNET POWER-UP", log.ToString());
 	}
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Traffic on the level's waypoint loop, the police, the roamer, and the waypoint routes themselves.</summary>
+/// <summary>Traffic on the level's waypoint loop, the police, and the waypoint routes themselves (the stop on an empty tank: RaceTests).</summary>
 public class TrafficTests
 {
 	static List<WaypointCarFollow> Cars { get { return UnityEngine.Object.FindObjectOfType<RouteController>().GetSpawnedCars(); } }
@@ -94,28 +94,6 @@ public class TrafficTests
 		Assert.True(sedan == null);
 		Assert.Equal(2, Cars.Count);
 		Assert.All(Cars, c => Assert.True(c != null && c.GetComponent<Rigidbody>().isKinematic));
-	}
-
-	[Fact]
-	public void OutOfFuelStopsTrafficPoliceAndRoamerUntilRefuelled()
-	{
-		Harness.Boot();
-		Harness.Do("run 2", "touch", "run 0.5");
-		CarScript.fuelConsumption = 40f;
-		RunUntil(() => Singleton<GameController>.Instance.GuiGame.outOfGasObject.activeSelf, 5f);
-		PathfindingRandomRoam roamer = GameObject.Find("RoamingCar").GetComponent<PathfindingRandomRoam>();
-		Transform[] movers = Cars.Select(c => c.MyTransform).Concat(new[] { Police.MyTransform, roamer.transform }).ToArray();
-		Vector3[] before = movers.Select(t => t.position).ToArray();
-		Harness.Do("run 1");
-		Assert.Equal(before, movers.Select(t => t.position));
-		Assert.Equal(0f, Police.nmAgent.speed);
-
-		CarScript.AddFuel(50f);
-		Harness.Do("run 1");
-		Assert.All(movers, t => Assert.NotEqual(before[Array.IndexOf(movers, t)], t.position));
-		Assert.Equal(8f, Police.nmAgent.speed);
-		Assert.Equal(5f, roamer.nmAgent.speed);
-		Assert.Contains(roamer.nmAgent.destination, roamer.roamPoints.Select(p => p.position));
 	}
 
 	[Fact]
