@@ -4,7 +4,7 @@ using Xunit;
 
 public class CoreTests
 {
-	static AudioSource[] Sources() { return Singleton<MusicManager>.Instance.GetComponents<AudioSource>(); }
+	static AudioSource[] Sources() { return Singleton<MusicManager>.Instance.GetComponentsInChildren<AudioSource>(true); }
 
 	[Fact]
 	public void SoundOptionMutesOneShotsAndMusicFadesAndMutes()

@@ -39,7 +39,7 @@ public class GarageTests
 		MaskCamera m = Singleton<GameController>.Instance.maskCamera;
 		for (float z = 0.5f; z < m.areaSize.y && m.PercentCompleted < percent; z++)
 			for (float x = 0.5f; x < m.areaSize.x && m.PercentCompleted < percent; x++)
-				m.UpdateGrid(m.areaCenter + new Vector3(x - m.areaSize.x / 2, 0, z - m.areaSize.y / 2), Vector2.zero);
+				m.UpdateGrid(m.areaCenter + new Vector3(x - m.areaSize.x / 2, 0, z - m.areaSize.y / 2), new Vector2(0f, 0f));
 		Harness.Do("run 1.5", "tap OkButton Press", "run 1", "touch", "run 3");
 	}
 

@@ -169,9 +169,10 @@ public class PlatformTests
 		Singleton<UiManagerMenu>.Instance.LoadingScreenVisibility = true;
 		Transform spinner = GameObject.Find("MenuCanvas/LoadingScreen/Spinner").transform;
 		Harness.Do("run 0.1");
-		float before = spinner.localEulerAngles.z;
+		Vector3 before = spinner.up;
 		Engine.Step();
-		Assert.Equal(-5f, Mathf.DeltaAngle(before, spinner.localEulerAngles.z), 2);   // 5 degrees a frame
+		Assert.Equal(5f, Vector3.Angle(before, spinner.up), 2);   // 5 degrees a frame, clockwise
+		Assert.True(Vector3.Cross(before, spinner.up).z < 0f);
 	}
 
 	[Fact]

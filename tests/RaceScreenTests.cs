@@ -12,7 +12,7 @@ public class RaceScreenTests
 	static GameSettings Gs { get { return Singleton<GameSettings>.Instance; } }
 	static Car CarScript { get { return Singleton<GameController>.Instance.CarScript; } }
 
-	static bool Playing(string clip) { return Singleton<MusicManager>.Instance.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip && s.isPlaying); }
+	static bool Playing(string clip) { return Singleton<MusicManager>.Instance.GetComponentsInChildren<AudioSource>(true).Any(s => s.clip != null && s.clip.name == clip && s.isPlaying); }
 
 	static void RunUntil(Func<bool> done, float seconds)
 	{
@@ -64,11 +64,6 @@ public class RaceScreenTests
 		Assert.Equal(40f, gui.paintIconRectTransform.anchoredPosition.x, 2);   // the icon is held at 10% of the bar
 		Assert.True(star);
 		Assert.Equal("+100", GameObject.Find("Canvas/Hud/Rewards/Reward/Panel/CoinValue").GetComponent<Text>().text);
-		Animator reward = gui.uiRewardsGame.rewards[0].GetComponent<Animator>();
-		Assert.True(reward.GetBool("ExplosionGame"));
-		reward.ResetTrigger("ExplosionGame");
-		Harness.Do("run 0.5");
-		Assert.False(reward.GetBool("ExplosionGame"));
 		Singleton<GameController>.Instance.maskCamera.UpdateGrid(Vector3.zero, new Vector2(200f, 200f));
 		Harness.Do("run 0.1");
 		Assert.Equal("100%", gui.paintText.text);

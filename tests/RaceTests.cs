@@ -13,6 +13,13 @@ public class RaceTests
 	static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 	static Transform Part(string path) { return CarScript.transform.Find(path); }
 
+	// The body's lean: its roll about the car's length, in degrees.
+	static float Lean()
+	{
+		Vector3 up = Part("Graphics/Pivot").localRotation * Vector3.up;
+		return (float)Math.Atan2(-up.x, up.y) * Mathf.Rad2Deg;
+	}
+
 	// A fresh save, then the level loads again with these claimed achievements (list indexes), level and car.
 	static void Level(int level = 0, int car = 0, params int[] claims)
 	{
@@ -32,7 +39,7 @@ public class RaceTests
 
 	static bool Sounds(Component on, string clip)
 	{
-		return on.GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name.StartsWith(clip));
+		return on.GetComponentsInChildren<AudioSource>(true).Any(s => s.isPlaying && s.clip != null && s.clip.name.StartsWith(clip));
 	}
 
 	static Collectable[] Items(Collectable.CollectableType type)
@@ -65,9 +72,9 @@ public class RaceTests
 		Assert.Equal(Mathf.Floor(Vector3.Distance(car.transform.position, Game.spawnPoint.position)), Game.MetersTravelled, 0.5f);
 
 		Harness.Do("steer left", "run 0.5");
-		Assert.True(car.transform.eulerAngles.y > 180f, "turned left");
+		Assert.True(car.transform.forward.x < 0f, "turned left");
 		Assert.InRange(Velocity.magnitude, car.speedWhenSteering - 0.5f, car.speedWhenSteering + force);
-		Assert.Equal(-car.maxLeanAngle, Mathf.DeltaAngle(0f, Part("Graphics/Pivot").localEulerAngles.z), 1f);
+		Assert.Equal(-car.maxLeanAngle, Lean(), 1f);
 
 		Harness.Do("steer none", "run 0.5");
 		float moving = Velocity.magnitude;
@@ -105,7 +112,7 @@ public class RaceTests
 		Level(1);   // Level_02: goals 8, 20, 35 %
 		MaskCamera mask = Game.maskCamera;
 		for (float x = -24f; x < -5f; x++)
-			for (float z = -24f; z < 24f && mask.PercentCompleted < 34f; z++) mask.UpdateGrid(new Vector3(x, 0f, z), Vector2.one);
+			for (float z = -24f; z < 24f && mask.PercentCompleted < 34f; z++) mask.UpdateGrid(new Vector3(x, 0f, z), new Vector2(1f, 1f));
 		Harness.Do("run 0.5");
 		Assert.Null(GameObject.Find("Canvas/Hud/FinishNow"));
 		Harness.Do("touch", "run 1");
@@ -163,7 +170,7 @@ public class RaceTests
 		Assert.Equal(5f, roamer.nmAgent.speed);
 		Assert.All(movers, t => Assert.NotEqual(before[Array.IndexOf(movers, t)], t.position));
 		Assert.Contains(roamer.nmAgent.destination, roamer.roamPoints.Select(p => p.position));   // roams from point to point
-		Assert.Equal(-CarScript.maxLeanAngle, Mathf.DeltaAngle(0f, Part("Graphics/Pivot").localEulerAngles.z), 1f);   // lean not lost (NaN)
+		Assert.Equal(-CarScript.maxLeanAngle, Lean(), 1f);   // lean not lost (NaN)
 	}
 
 	[Theory]
@@ -264,14 +271,14 @@ public class RaceTests
 		Transform near = GameObject.Find("Collectables/Coin3").transform, far = GameObject.Find("Collectables/Coin4").transform;
 		near.position = far.position = new Vector3(200f, 0f, 0f);
 		Func<bool>[] checks = {
-			() => car.brushSize == new Vector2(10f, 10f),   // BrushUP
+			() => car.brushSize.Equals(new Vector2(10f, 10f)),   // BrushUP
 			() => car.magnetParticles.enableEmission,   // CashOMagnet (its pull: below)
 			() => police.IsFrozen && !police.nmAgent.enabled,   // CopFreezer
 			() => car.maxSpeed == 26f && car.copGraphicsParent.activeSelf && !car.myGraphicsParent.activeSelf,   // CopTime
 			() => car.isInvisible && graphics.localScale == Vector3.zero,   // Invisible
-			() => Mathf.Approximately(car.maxSpeed, 18f * 1.2f) && graphics.localScale == Vector3.one * 0.5f,   // Micromachine
+			() => Mathf.Abs(car.maxSpeed - 18f * 1.2f) < 1e-4f && graphics.localScale == Vector3.one * 0.5f,   // Micromachine
 			() => !car.myGraphicsParent.activeSelf && car.carsGraphicsParent.Count(s => s.carGraphics.activeSelf) == 1,   // SuperSwitch
-			() => Mathf.Approximately(car.maxSpeed, 18f * 1.5f),   // Turbo
+			() => Mathf.Abs(car.maxSpeed - 18f * 1.5f) < 1e-4f,   // Turbo
 		};
 		for (int i = 0; i < checks.Length; i++)
 		{
@@ -281,7 +288,7 @@ public class RaceTests
 			Assert.True(checks[i](), type + " on");
 			manager.DeactivatePowerUp();
 			Harness.Do("run 0.5");
-			Assert.True(car.maxSpeed == 18f && car.brushSize == new Vector2(5f, 5f) && car.myGraphicsParent.activeSelf && graphics.localScale == Vector3.one
+			Assert.True(car.maxSpeed == 18f && car.brushSize.Equals(new Vector2(5f, 5f)) && car.myGraphicsParent.activeSelf && graphics.localScale == Vector3.one
 				&& !car.isInvisible && !police.IsFrozen && !car.magnetParticles.enableEmission && Part("CollectableCollider").GetComponent<BoxCollider>().size == pickUpZone, type + " off");
 		}
 
@@ -330,10 +337,10 @@ public class RaceTests
 		cop2.transform.position = car + new Vector3(10f, 0f, 0f);
 		Transform turret = Part("Graphics/Pivot/TurretParent");
 		Harness.Do("run 1.5");
-		Assert.Equal(90f, turret.eulerAngles.y, 1f);   // type 2, on the right
+		Assert.Equal(0f, Vector3.Angle(Vector3.right, turret.forward), 1f);   // type 2, on the right
 		cop2.GetComponent<PathfindingCarFollow>().Freeze(true);
 		Harness.Do("run 2.5");
-		Assert.Equal(270f, turret.eulerAngles.y, 1f);
+		Assert.Equal(180f, Vector3.Angle(Vector3.right, turret.forward), 1f);
 
 		Harness.Do("touch");
 		TankProjectile shell = null;

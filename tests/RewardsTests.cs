@@ -43,7 +43,7 @@ public class RewardsTests
 
 	static bool Playing(string sound)
 	{
-		return GameObject.Find("MusicManager").GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == sound);
+		return GameObject.Find("MusicManager").GetComponentsInChildren<AudioSource>(true).Any(s => s.isPlaying && s.clip != null && s.clip.name == sound);
 	}
 
 	[Fact]

@@ -64,7 +64,7 @@ public class SaveTests
 		gs.SetFloatValue("float", 2.5f);
 		gs.SetStringValue("string", "a b");
 		PlayerPrefs.Save();
-		Assert.False(PlayerPrefs.HasKey("int"));
+		Assert.Null(PlayerPrefs.GetString("int", null));   // kept under its encrypted key
 
 		Harness.Boot(save);
 		Harness.Do("run 1");

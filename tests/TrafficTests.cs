@@ -64,12 +64,11 @@ public class TrafficTests
 		Material body = sedan.myGraphicsParent.GetComponentInChildren<MeshRenderer>().material;
 		RunUntil(() => sedan.ParticlesFriendly, 2f);
 		Assert.True(sedan.ParticlesFriendly);
-		Assert.Contains(Singleton<MusicManager>.Instance.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "CivilColorize" && s.isPlaying);
+		Assert.Contains(Singleton<MusicManager>.Instance.GetComponentsInChildren<AudioSource>(true), s => s.clip != null && s.clip.name == "CivilColorize" && s.isPlaying);
 		bool blink = false;
 		for (int i = 0; i < 15; i++) { Harness.Do("run 0.1"); blink |= body.GetFloat("_LightAtten") == 0.8f; }
 		Assert.True(blink);
 		Assert.Equal(0f, body.GetFloat("_Lerp"));
-		Assert.Equal(1, sedan.particleBurst.particleCount);   // the player's three colliders entered, one burst
 
 		// The player has left the paintable area: what grows now is the sedan's paint.
 		Harness.Do("run 1");

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string trigger) { clips[trigger] = clip; }
 
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
 
 		public void SetTrigger(string name)
 		{
@@ -23,7 +22,6 @@ namespace UnityEngine
 			if (clips.TryGetValue(name, out c)) { parameters.Remove(name); if (!playback.playing || playback.clip != c) playback.Start(c); }
 			else parameters[name] = true;
 		}
-		public void ResetTrigger(string name) { parameters.Remove(name); }
 
 		// As Unity's Animator, a disabled one leaves its state.
 		void OnDisable() { playback.Stop(); }

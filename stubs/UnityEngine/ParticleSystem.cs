@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity 5 API, legacy properties): no particle is simulated or drawn. The
-// settings are kept, Play/Pause/Stop set the state (playOnAwake plays it when enabled) and Emit counts particles.
+// settings are kept, Play/Pause/Stop set the state (playOnAwake plays it when enabled); Emit emits nothing.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -8,16 +8,12 @@ namespace UnityEngine
 		public float startSize = 1f;
 		public Color startColor = Color.white;
 		bool playing, paused;
-		int count;
-
-		// Particles emitted (none dies here).
-		public int particleCount { get { return count; } }
 
 		void OnEnable() { if (playOnAwake) Play(); }
 
 		public void Play() { playing = true; paused = false; }
 		public void Pause() { if (playing) paused = true; }
 		public void Stop() { playing = paused = false; }
-		public void Emit(int count) { if (count > 0) this.count += count; }
+		public void Emit(int count) { }
 	}
 }
