@@ -217,7 +217,6 @@ public static class LevelScenes
 	static ParticleSystem Particles(string name, Transform parent, bool play)
 	{
 		ParticleSystem ps = SceneKit.Go(name, parent).AddComponent<ParticleSystem>();
-		ps.playOnAwake = play;
 		ps.enableEmission = play;
 		return ps;
 	}
