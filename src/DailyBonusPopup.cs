@@ -27,9 +27,9 @@ public class DailyBonusPopup : PopupTemplate
         int currentDay = Singleton<GameSettings>.Instance.DailyBonusPreferences.currentDay;
 
         // Caps the shift so the highlighted slot index (currentDay - dayShift) stays within the
-        // shown days. For example, currentDay 7 with shift 2 gives 5 > 4, so dayShift becomes 4
-        // and index 3 is marked TODAY.
-        dayShift = currentDay - dayShift > 4 ? 4 : dayShift;
+        // shown days. For example, currentDay 9 with shift 4 gives 5 > 4, so dayShift becomes 5
+        // and index 4, the last slot, is marked TODAY.
+        dayShift = currentDay - dayShift > 4 ? currentDay - 4 : dayShift;
         
         for (int i = 0; i < dayTexts.Length; i++)
         {

@@ -142,9 +142,9 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
 			int dayShift = GetDayShift() - (justLooking ? 1 : 0);
 
 			DailyBonusData rewardData = GetRewardData(i + dayShift);
-			// Caps the distance between current day and window start at 4, the last slot of the
-			// strip.
-			dayShift = currentDay - dayShift > 4 ? 4 : dayShift;
+			// Caps the highlighted slot at 4, the last slot of the strip, e.g. after the last prize
+			// was claimed.
+			dayShift = currentDay - dayShift - (justLooking ? 1 : 0) > 4 ? currentDay - 4 - (justLooking ? 1 : 0) : dayShift;
 
 			//Highlight / Display the day
 			if ( (i) == currentDay - dayShift - (justLooking ? 1 : 0))

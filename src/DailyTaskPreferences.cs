@@ -74,9 +74,9 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 		
 		if(diff > 0)
 		{
-			// A due time already passed is brought near now but stays passed, so the task stays
-			// available.
-			Time = DateTime.UtcNow.AddSeconds(-(diff % waitTime));
+			// A due time already passed is brought to its last waitTime-hour mark but stays passed,
+			// so the task stays available.
+			Time = DateTime.UtcNow.AddSeconds(-(diff % (waitTime * 3600)));
 		}
 	}
 	

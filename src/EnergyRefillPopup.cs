@@ -101,6 +101,10 @@ public class EnergyRefillPopup : PopupTemplate, InternetConnectionStatus.Listene
     void OnDisable()
     {
         InternetConnectionStatus.UnregisterListener(this);
+        // A flash cut short by closing the popup ends here, so the next one can run.
+        textAnimRunning = false;
+        priceText.color = Color.black;
+        totalCoinsText.color = Color.black;
     }
 
     public void ExecuteBuyForVideo()

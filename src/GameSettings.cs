@@ -236,10 +236,6 @@ public class GameSettings : Singleton<GameSettings> {
         DailyBonusPreferences dailyPreferences = Singleton<DailyBonusPreferences>.Instance;
         DailyBonusPreferences.DailyBonusData data = dailyPreferences.GetRewardData(dailyPreferences.currentDay);
 
-        if (data.reward == Rewards.none) {
-            return;
-        }
-
         string dailyRewardString = string.Empty;
         switch (data.reward) {
             case Rewards.FreeCar:
@@ -269,7 +265,7 @@ public class GameSettings : Singleton<GameSettings> {
         bool battery0 = Singleton<GameSettings>.Instance.data.battery == 0;
         string batteryString = "You got the power! Battery fully charged.";
         TimeSpan t = Singleton<GameSettings>.Instance.data.batteryRefillTime - DateTime.UtcNow;
-        int timeForBattryNotification = ((Singleton<GameSettings>.Instance.data.maxBattery - Singleton<GameSettings>.Instance.data.battery) * GameSettings.BATTERY_REFILL_TIME + (int)t.TotalMinutes) + 1;
+        int timeForBattryNotification = ((Singleton<GameSettings>.Instance.data.maxBattery - Singleton<GameSettings>.Instance.data.battery - 1) * GameSettings.BATTERY_REFILL_TIME + (int)t.TotalMinutes) + 1;
 
 
         int id = 0;

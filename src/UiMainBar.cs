@@ -110,8 +110,8 @@ public class UiMainBar : MonoBehaviour
 		}
 		
 		// Resumes the fade if it was interrupted, for example when this object was disabled
-		// mid-coroutine and its coroutines stopped.
-		if(showUnlimitedPopUp == true) StartCoroutine(IE_ShowUnlimitedBatPopUp());
+		// mid-coroutine and its coroutines stopped; one still running is stopped first.
+		if(showUnlimitedPopUp == true) { StopCoroutine("IE_ShowUnlimitedBatPopUp"); StartCoroutine("IE_ShowUnlimitedBatPopUp"); }
     }
 	
 	void Update()
@@ -435,7 +435,7 @@ public class UiMainBar : MonoBehaviour
 	public void ExecuteUnlimitedBatteries()
 	{
 		// Guard stops a second fade from running over one already in progress.
-		if(showUnlimitedPopUp == false) StartCoroutine(IE_ShowUnlimitedBatPopUp());
+		if(showUnlimitedPopUp == false) StartCoroutine("IE_ShowUnlimitedBatPopUp");
 	}
 
 	IEnumerator IE_ShowUnlimitedBatPopUp()

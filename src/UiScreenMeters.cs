@@ -169,11 +169,8 @@ public class UiScreenMeters : MonoBehaviour {
 			currentAchievementInProgress = ap.AchievementInProgress();
 		}
 
+		// ActivateAchievement starts the bar's animation when there is an achievement to show.
 		ActivateAchievement();
-
-		// ActivateAchievement may already have started this coroutine, so two can run over the
-		// same bar.
-		StartCoroutine("IE_ActivateAchievements");
 	}
 
     /// <summary>
@@ -188,6 +185,8 @@ public class UiScreenMeters : MonoBehaviour {
         // If this run completes the task, the bar stops at the goal, e.g. 800 stored plus 500 run
         // with a 1000 goal ends at 1000.
         float endMeters = dtp.IsDailyTaskFinished((int)travelledMeters) ? dtp.GeneratedMeters : travelledMeters + dtp.CurrentMeters;
+        // The new total is kept at once, so leaving before the bar finishes loses no progress.
+        dtp.CurrentMeters = (int)endMeters;
 
         // Step size uses the frame time at start, so the fill takes about half a second at a
         // steady frame rate.
@@ -204,9 +203,6 @@ public class UiScreenMeters : MonoBehaviour {
 
             if (currentVisualMeters >= endMeters) {
                 currentVisualMeters = endMeters;
-                // The new total is written back only when the animation finishes, so leaving early
-                // leaves progress unsaved.
-                dtp.CurrentMeters = (int)endMeters;
                 animating = false;
             }
 

@@ -251,9 +251,8 @@ public class WaypointCarFollow : SimpleCar
         {
             return;
         }
-        // Uses speed in radians-to-degrees units as degrees per frame; this is frame-rate
-        // dependent.
-        float rotationSpeed = actualCarSpeed * Mathf.Rad2Deg;
+        // Speed in radians-to-degrees units is degrees per second, scaled to this frame.
+        float rotationSpeed = actualCarSpeed * Mathf.Rad2Deg * Time.deltaTime;
         wheelsRear.Rotate(rotationSpeed, 0f, 0f, Space.Self);
         wheelFL.Rotate(rotationSpeed, 0f, 0f);
         wheelFR.Rotate(rotationSpeed, 0f, 0f);

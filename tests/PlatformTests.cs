@@ -85,7 +85,7 @@ public class PlatformTests
 		GameSettings gs = Singleton<GameSettings>.Instance;
 		gs.data.notificationsEnabled = enabled;
 		gs.data.battery = 0;
-		gs.data.batteryRefillTime = DateTime.UtcNow.AddMinutes(10.5);   // full after 8 x 20 + 10 min
+		gs.data.batteryRefillTime = DateTime.UtcNow.AddMinutes(10.5);   // full after 10 + 7 x 20 min
 		gs.data.coins = 0;
 		gs.data.totalMetersTraveled = 428;   // past the first two achievements
 		gs.UnlimitedBatteries = unlimited;
@@ -98,7 +98,7 @@ public class PlatformTests
 		}
 		Assert.Contains("Notification #0 in ", log);
 		Assert.Contains(" min: Splash Cars - Grab your pocket money to enjoy the day!", log);
-		Assert.Equal(batteryNotes == 1, log.Contains("Notification #1 in 171 min: Splash Cars - You got the power! Battery fully charged."));
+		Assert.Equal(batteryNotes == 1, log.Contains("Notification #1 in 151 min: Splash Cars - You got the power! Battery fully charged."));
 		int first = 1 + batteryNotes;
 		string reminders = "";
 		for (int i = 0; i < 3; i++)

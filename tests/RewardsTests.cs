@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Daily bonus, daily task and achievements, from the start as a player meets them.</summary>
@@ -86,11 +87,12 @@ public class RewardsTests
 	}
 
 	[Theory]
-	[InlineData(2, 3, false, "Day1/RewardText: 150 \\ncoins", 150, 0)]      // reached in an earlier streak
-	[InlineData(6, 6, true, "Day3/RewardText: +3 \\nBLUEPRINTS", 0, 3)]     // the free car is owned already
-	[InlineData(6, 6, false, "Day3/Free/Text: FREE", 0, 0)]                 // the free car
-	[InlineData(9, 9, false, "Day5/RewardText: 500 \\ncoins", 500, 0)]      // past the end: the last prize again
-	public void DailyBonusGivesThePrizeOfTheStreakDay(int day, int maxDay, bool ownCar, string shown, int addCoins, int addBlueprints)
+	[InlineData(2, 3, false, "Day1/RewardText: 150 \\ncoins", 150, 0, 1)]      // reached in an earlier streak
+	[InlineData(6, 6, true, "Day3/RewardText: +3 \\nBLUEPRINTS", 0, 3, 4)]     // the free car is owned already
+	[InlineData(6, 6, false, "Day3/Free/Text: FREE", 0, 0, 4)]                 // the free car
+	[InlineData(7, 8, false, "Day4/RewardText: 300 \\ncoins", 300, 0, 5)]      // seen again in the strip's last slot
+	[InlineData(9, 9, false, "Day5/RewardText: 500 \\ncoins", 500, 0, 5)]      // past the end: the last prize again
+	public void DailyBonusGivesThePrizeOfTheStreakDay(int day, int maxDay, bool ownCar, string shown, int addCoins, int addBlueprints, int todaySlot)
 	{
 		string save = ToMenu();
 		Harness.Do("tap ClaimButton Press", "run 2");
@@ -104,6 +106,12 @@ public class RewardsTests
 		Assert.Equal(blueprints + addBlueprints, (int)Gs.data.blueprints);
 		Assert.Equal(ownCar || shown.Contains("FREE"), Gs.data.cars[2] == CarState.bought);
 		if (shown.Contains("FREE")) Assert.True(Playing("BuyCar"));
+
+		// Looked at again from the menu: today's prize, claimed, is marked in the same slot.
+		Harness.Do("run 2", "tap MenuCanvas/MainMenu/DailyBonusButton Press", "run 2");
+		Assert.Contains("Day" + todaySlot + "/DayText: TODAY", Harness.Screen());
+		for (int i = 0; i < 5; i++)
+			Assert.Equal(i == todaySlot - 1, Bonus.daysTransforms[i].GetComponent<Image>().color != Color.white);
 	}
 
 	[Fact]
@@ -183,11 +191,16 @@ public class RewardsTests
 		Harness.Boot();
 		Harness.Do("run 1");
 		foreach (AchievementSettings a in Ach.achievementSettings) a.state = AchievementState.claimed;
-		RideToMeters();
+		int taskMeters = Task.CurrentMeters;
+		RideToMeters("run 1");
 		string screen = Harness.Screen();
 		Assert.Contains("CompletedAll/Text: ALL ACHIEVEMENTS COMPLETED", screen);
 		Assert.DoesNotContain("Achievement/Main", screen);
 		Assert.Contains("Meters/OkButton", screen);
+
+		// OK at once, before the daily task's bar has counted up: the ride still counts.
+		Harness.Do("tap OkButton Press", "run 3");
+		Assert.Equal(taskMeters + (int)Singleton<GameController>.Instance.MetersTravelled, Task.CurrentMeters);
 	}
 
 	[Fact]
