@@ -467,8 +467,8 @@ public class Car : MonoBehaviour {
 			
 			if (GameController.isPaused || !GameController.IsGameStarted || (isTank && (superSwitchActive || copTimeActive))) continue;
 			
-			var p = (TankProjectile) Instantiate(projectilePrefab, turretFirePivot.position, turretTransform.rotation);
-			p.maskCamera = maskCamera;
+			var projectile = (TankProjectile) Instantiate(projectilePrefab, turretFirePivot.position, turretTransform.rotation);
+			projectile.maskCamera = maskCamera;
 			
 			float shotDistance = 30f;
 
@@ -476,7 +476,7 @@ public class Car : MonoBehaviour {
 				shotDistance = Vector3.Distance(myTransform.position, transformToLookAt.position);
 			}
 			
-			p.DestinationPos = turretTransform.position + turretTransform.forward * shotDistance;
+			projectile.DestinationPos = turretTransform.position + turretTransform.forward * shotDistance;
 
 			Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.TankShot);
 		}
@@ -489,7 +489,7 @@ public class Car : MonoBehaviour {
 
 	protected void OnEnable() {
 		myRigidbody = GetComponent<Rigidbody>();
-		myRigidbody.centerOfMass = new Vector3(0, 0, 0);
+		myRigidbody.centerOfMass = Vector3.zero;
 	}
 	
 	public void CacheAllCollectables() {
@@ -550,15 +550,15 @@ public class Car : MonoBehaviour {
 
 			// Blends the two speed caps by steering amount: with maxSpeed 30, speedWhenSteering 20
 			// and |currentSteer| 0.5 the cap is 30*0.5 + 20*0.5 = 25.
-			float steerTypeSpeed = maxSpeed * (1f - Mathf.Abs(currentSteer)) + speedWhenSteering * Mathf.Abs(currentSteer);
+			float speedCap = maxSpeed * (1f - Mathf.Abs(currentSteer)) + speedWhenSteering * Mathf.Abs(currentSteer);
 			
 			// Health scales the cap between half (health 0) and full (health 1), and mass is
 			// folded in so heavier bodies get a matching force budget.
-			m_maxSpeed = steerTypeSpeed * (health * 0.5f + 0.5f) * myRigidbody.mass;
+			m_maxSpeed = speedCap * (health * 0.5f + 0.5f) * myRigidbody.mass;
 			m_steerStrength = steerStrength;
 			m_spring = spring;
 			
-			// Dividing by 0.03 scales the per-step values up; with steerTypeSpeed 25, health 1 and
+			// Dividing by 0.03 scales the per-step values up; with speedCap 25, health 1 and
 			// mass 1, m_maxSpeed becomes 25 / 0.03 ≈ 833.
 			m_maxSpeed /= (0.02f * 1.5f);
 			m_steerStrength /= (0.02f * 1.5f);
@@ -587,7 +587,7 @@ public class Car : MonoBehaviour {
 			// Angular velocity is zeroed every frame so rotation comes only from the explicit
 			// Rotate call below, never from physics.
 			myRigidbody.angularVelocity = Vector3.zero;
-			var yPosPull = new Vector3(myTransform.forward.x, 0f, myTransform.forward.z);
+			var drivePull = new Vector3(myTransform.forward.x, 0f, myTransform.forward.z);
 			currentAccelerate = Mathf.Lerp(currentAccelerate, targetAccelerate, accelerateLerp);
 			currentSteer = targetSteer;
 
@@ -596,9 +596,9 @@ public class Car : MonoBehaviour {
 			
 			if (currentAccelerate != 0f)
 			{
-				yPosPull *= currentAccelerate * m_maxSpeed * healthTerm * Time.deltaTime;
-				var force = yPosPull;
-				yPosPull = Quaternion.Euler(0, steerStrength * currentSteer, 0) * yPosPull;
+				drivePull *= currentAccelerate * m_maxSpeed * healthTerm * Time.deltaTime;
+				var force = drivePull;
+				drivePull = Quaternion.Euler(0, steerStrength * currentSteer, 0) * drivePull;
 				
 				// Slide grows toward positive when steering left or straight, and toward negative
 				// when steering right or recentring from a positive slide.
@@ -625,8 +625,7 @@ public class Car : MonoBehaviour {
 
 				// Lean scales with how close the car is to its current speed cap; at the cap
 				// leanPowerTemp equals leanPower.
-				var leanPowerTemp = leanPower * (myRigidbody.velocity.magnitude / steerTypeSpeed);
-				var deltaTimeTemp = Time.deltaTime * leanPowerTemp;
+				var leanPowerTemp = leanPower * (myRigidbody.velocity.magnitude / speedCap);
 
 				currentLean = Mathf.Lerp (currentLean, maxLeanAngle * leanPowerTemp * targetSteer, 0.2f);
 				currentLean = Mathf.Clamp (currentLean, -maxLeanAngle, maxLeanAngle);
@@ -634,7 +633,7 @@ public class Car : MonoBehaviour {
 				if (currentSlide != 0f)
 				{
 					var slidePosPull = Quaternion.Euler(0, currentSlide, 0) * force;
-					yPosPull += slidePosPull;
+					drivePull += slidePosPull;
 				}
 				
 				myTransform.Rotate(Vector3.up, steerStrength * currentSteer);
@@ -645,8 +644,8 @@ public class Car : MonoBehaviour {
 				{
 					// Velocity is redirected along the steered and slid direction, with its size
 					// kept at or below the health-scaled cap.
-					myRigidbody.velocity = yPosPull.normalized * Mathf.Clamp(myRigidbody.velocity.magnitude, 0f, steerTypeSpeed * healthTerm);
-					myRigidbody.AddForce(yPosPull.normalized * (power * healthTerm));
+					myRigidbody.velocity = drivePull.normalized * Mathf.Clamp(myRigidbody.velocity.magnitude, 0f, speedCap * healthTerm);
+					myRigidbody.AddForce(drivePull.normalized * (power * healthTerm));
 					myLeanPivot.localRotation = Quaternion.Euler(0f, 0f, currentLean);
 				}
 
@@ -656,13 +655,12 @@ public class Car : MonoBehaviour {
 				if (meterIncrement > 1f) {
 					var extraMeters = Mathf.FloorToInt(meterIncrement);
 					meterIncrement -= extraMeters;
-					GameController op = Singleton<GameController>.Instance;
-					op.MetersTravelled += extraMeters;
+					Singleton<GameController>.Instance.MetersTravelled += extraMeters;
 				}
 			}
 			
 			// Fraction of the current speed cap; it also drives wheel spin and engine pitch.
-			currentSpeed = myRigidbody.velocity.magnitude / steerTypeSpeed;
+			currentSpeed = myRigidbody.velocity.magnitude / speedCap;
 			UpdateWheels();
 		}
 
@@ -690,25 +688,25 @@ public class Car : MonoBehaviour {
 
 		turretTransform.localRotation = newRot;
 
-		PathfindingCarFollow maxVehicleType = null;
+		PathfindingCarFollow targetPoliceCar = null;
 		
 		// Picks the unfrozen police car within 20 units with the highest vehicleType; null entries
 		// are skipped.
 		for (int i = 0; i < allPoliceCars.Length; i++) {
 			if (allPoliceCars[i] != null) {
 				if (Vector3.Distance(myTransform.position, allPoliceCars[i].MyTransform.position) < 20) {
-					if (maxVehicleType == null || allPoliceCars[i].vehicleType > maxVehicleType.vehicleType)
+					if (targetPoliceCar == null || allPoliceCars[i].vehicleType > targetPoliceCar.vehicleType)
 					{
 						if (allPoliceCars[i].IsFrozen == false) { 
-							maxVehicleType = allPoliceCars[i];
+							targetPoliceCar = allPoliceCars[i];
 						}
 					}
 				}
 			}
 		}
 
-		if (maxVehicleType != null) {
-			transformToLookAt = maxVehicleType.MyTransform;
+		if (targetPoliceCar != null) {
+			transformToLookAt = targetPoliceCar.MyTransform;
 		} else {
 			transformToLookAt = null;
 		}
@@ -918,10 +916,10 @@ public class Car : MonoBehaviour {
 				smokeParticles.enableEmission = true;
 				smokeParticles.Play();
 			}
-			var c = smokeParticles.startColor;
+			var color = smokeParticles.startColor;
 			// Alpha goes from 0.3 at half health to 1.0 at zero health.
-			c.a = 0.3f + 0.7f * (health - 0.5f) / -0.5f;
-			smokeParticles.startColor = c;
+			color.a = 0.3f + 0.7f * (health - 0.5f) / -0.5f;
+			smokeParticles.startColor = color;
 			// Size is startMinMaxSize.x times a factor clamped to 1, so the largest size is
 			// reached once health drops to 0.5 or below.
 			smokeParticles.startSize = startMinMaxSize.x * Mathf.Clamp01(0.5f + (1f - health));
@@ -1041,58 +1039,57 @@ public class Car : MonoBehaviour {
 	/// Tags are matched by substring, so any tag containing "Obstacle" counts as an obstacle;
 	/// "Rigid" obstacles only count as touching and cause no damage.
 	/// </summary>
-	protected void OnCollisionEnter (Collision c)
+	protected void OnCollisionEnter (Collision collision)
 	{
-		if (c.transform.tag.Contains("Obstacle"))
+		if (collision.transform.tag.Contains("Obstacle"))
 		{
 			// hitDamage blocks repeat damage until DamageHitTimeout clears it after
 			// damageHitRecovery seconds.
-			if (!hitDamage && !c.transform.tag.Contains("Rigid"))
+			if (!hitDamage && !collision.transform.tag.Contains("Rigid"))
 			{
 				AddDamage();
 				StartCoroutine(DamageHitTimeout());
 				hitDamage = true;
 				if (!GameController.isPaused) {
-					// Picks one of four consecutive SoundType values starting at 35.
-					int soundNum = 35 + Random.Range(0, 4);
+					// Picks one of four consecutive SoundType values starting at HitObstacle1.
+					int soundNum = (int)MusicManager.SoundType.HitObstacle1 + Random.Range(0, 4);
 					Singleton<MusicManager>.Instance.PlayOneShotSound((MusicManager.SoundType) soundNum);
 				}
-				for (int i = 0 ; i < c.contacts.Length; i++) {
-					if (c.contacts[i].thisCollider.name.Equals("FrontCollider") && !c.transform.tag.Contains("Rigid"))
+				for (int i = 0 ; i < collision.contacts.Length; i++) {
+					if (collision.contacts[i].thisCollider.name.Equals("FrontCollider") && !collision.transform.tag.Contains("Rigid"))
 					{
 						carCamera.SetHitOffset(myTransform.forward * myRigidbody.velocity.magnitude);
 					}
 				}
-			} else if (c.transform.tag.Contains("Rigid")) {
+			} else if (collision.transform.tag.Contains("Rigid")) {
 				AddTouchingObject(false);
 			}
 		}
-		else if (c.transform.CompareTag("Enemy") || c.transform.CompareTag("Civil"))
+		else if (collision.transform.CompareTag("Enemy") || collision.transform.CompareTag("Civil"))
 		{
 			AddDamage();
 			
 			if (!GameController.isPaused) {
 				
-				if (c.transform.CompareTag("Enemy")) {
+				if (collision.transform.CompareTag("Enemy")) {
 					int soundNum = UnityEngine.Random.Range(0, 5);
 					if (soundNum == 0) {
 						Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.HitPolice);
 					} else {
-						// For soundNum 1 to 4 this maps onto the same four sounds from 35 used for
+						// For soundNum 1 to 4 this maps onto the same four sounds from HitObstacle1 used for
 						// obstacle hits.
-						MusicManager.SoundType num = (MusicManager.SoundType) (35 + soundNum - 1);
-						Singleton<MusicManager>.Instance.PlayOneShotSound(num);
+						Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.HitObstacle1 + (soundNum - 1));
 					}
 				}
-				else if (c.transform.CompareTag("Civil"))
+				else if (collision.transform.CompareTag("Civil"))
 				{
 					Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.HitCivil);
 				}
 			}
 			
-			PathfindingCarFollow enemyCar = c.transform.GetComponent<PathfindingCarFollow>();
+			PathfindingCarFollow enemyCar = collision.transform.GetComponent<PathfindingCarFollow>();
 			if (enemyCar != null) {
-				Vector3 enemyVelocity = c.transform.GetComponent<PathfindingCarFollow>().GetVelocity();
+				Vector3 enemyVelocity = collision.transform.GetComponent<PathfindingCarFollow>().GetVelocity();
 				float relativeSpeed = Mathf.Abs(enemyVelocity.magnitude - myRigidbody.velocity.magnitude);
 				// 0.5 since we have (max) 5 police cars at ones and 20 m/s * 5 > 120km/h :)
 				carCamera.StartCameraShake(relativeSpeed / maxSpeed * 0.5f);

@@ -27,9 +27,9 @@ public class Collectable : MonoBehaviour
 		myTransform = transform;
 	}
 
-	void OnTriggerEnter(Collider c)
+	void OnTriggerEnter(Collider other)
 	{
-		if (collected || !c.CompareTag("Player")) {
+		if (collected || !other.CompareTag("Player")) {
 			return;
 		}
 		collected = true;

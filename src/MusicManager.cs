@@ -40,7 +40,7 @@ public class MusicManager : Singleton<MusicManager>
 		PUPInvisibility,
 		PUPTurbo,
 		PUPEnd,
-		// Car picks one of these four by number (35 + 0..3), so they must stay at 35..38.
+		// Car picks one of these four by number (HitObstacle1 + 0..3), so they must stay consecutive.
 		HitObstacle1 = 35,
 		HitObstacle2,
 		HitObstacle3,

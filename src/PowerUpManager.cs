@@ -56,10 +56,10 @@ public class PowerUpManager : Singleton<PowerUpManager>
 	public PuReturn GetActivePowerUps()
 	{
 		// A car gone with its scene ends the power-up even before Update clears it.
-		PuReturn r = new PuReturn();
-		r.type = activeCar != null ? activeType : PowerUpType.Count;
-		r.duration = r.type == PowerUpType.Count ? 0f : timeLeft;
-		return r;
+		PuReturn result = new PuReturn();
+		result.type = activeCar != null ? activeType : PowerUpType.Count;
+		result.duration = result.type == PowerUpType.Count ? 0f : timeLeft;
+		return result;
 	}
 
 	/// <summary>
@@ -68,11 +68,11 @@ public class PowerUpManager : Singleton<PowerUpManager>
 	/// </summary>
 	public bool IsPowerUpUnlocked(PowerUpType type)
 	{
-		AchievementsPreferences ap = Singleton<AchievementsPreferences>.Instance;
+		AchievementsPreferences achievements = Singleton<AchievementsPreferences>.Instance;
 		AchievementType unlock = GetAchievement(type, true);
-		for (int i = 0; i < ap.achievementSettings.Count; i++) {
-			if (ap.achievementSettings[i].type == unlock)
-				return ap.IsAchievementUnlocked(unlock);
+		for (int i = 0; i < achievements.achievementSettings.Count; i++) {
+			if (achievements.achievementSettings[i].type == unlock)
+				return achievements.IsAchievementUnlocked(unlock);
 		}
 		return true;
 	}
