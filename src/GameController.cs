@@ -49,7 +49,7 @@ public class GameController : Singleton<GameController>
 		GameSettings settings = Singleton<GameSettings>.Instance;
 		CarSettings carSettings = settings.CarPreferences.carSettings[settings.CarPreferences.selectedCarIndex];
 		Transform at = spawnPoint != null ? spawnPoint : transform;
-		carScript = (Car)Instantiate((Car)Resources.Load(carSettings.resourceName, typeof(Car)), at.position, at.rotation);
+		carScript = (Car)Instantiate(Resources.Load(carSettings.resourceName, typeof(Car)), at.position, at.rotation);
 		carScript.CarCamera = carCamera;
 		// Car.Update reads the engine's AudioSource, which SetEngineState creates.
 		carScript.SetEngineState(Car.EngineStateType.None);

@@ -41,9 +41,9 @@ public class PathfindingCarFollow : MonoBehaviour
 	{
 		nmAgent.enabled = GameController.IsGameStarted && !GameController.isPaused && !isFrozen;
 		Car player = Singleton<GameController>.Instance.CarScript;
-		GameObject target = GameObject.FindWithTag("ObjectCollider");
-		if (nmAgent.enabled && player != null && !player.isInvisible && target != null
-			&& Vector3.Distance(myTransform.position, target.transform.position) <= radarRange) {
+		GameObject objectCollider = GameObject.FindWithTag("ObjectCollider");
+		if (nmAgent.enabled && player != null && !player.isInvisible && objectCollider != null
+			&& Vector3.Distance(myTransform.position, objectCollider.transform.position) <= radarRange) {
 			nmAgent.destination = player.MyTransform.position;
 		}
 	}

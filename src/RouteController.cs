@@ -40,15 +40,15 @@ public class RouteController : MonoBehaviour
 		if (routes.Length == 0 || trafficPrefabs.Length == 0) {
 			return;
 		}
-		int n = 0;
-		while (spawnedCars.Count < trafficCount && (fillAll || n++ == 0)) {
+		int spawnedThisCall = 0;
+		while (spawnedCars.Count < trafficCount && (fillAll || spawnedThisCall++ == 0)) {
 			WaypointCarFollow car;
 			if (trafficLimbo.Count > 0) {
 				car = trafficLimbo[0];
 				trafficLimbo.RemoveAt(0);
 				car.gameObject.SetActive(true);
 			} else {
-				car = (WaypointCarFollow)Instantiate(trafficPrefabs[Random.Range(0, trafficPrefabs.Length)]);
+				car = Instantiate(trafficPrefabs[Random.Range(0, trafficPrefabs.Length)]);
 				car.routeController = this;
 			}
 			car.trafficID = nextTrafficID++;

@@ -26,25 +26,25 @@ public class Waypoint : MonoBehaviour
         handles = new List<Transform>();
         for (int i = 0; nextWaypoints != null && i < nextWaypoints.Count; ++i)
         {
-            Transform hndl = null;
+            Transform handle = null;
             if (oldHandles != null && i < oldHandles.Count && oldHandles[i] != null)
             {
-                hndl = oldHandles[i];
+                handle = oldHandles[i];
             }
             else
             {
-                hndl = new GameObject("Handle").transform;
-                hndl.parent = this.transform;
+                handle = new GameObject("Handle").transform;
+                handle.parent = this.transform;
                 // The new handle goes halfway to the next waypoint: from (0,0,0) toward (10,0,4)
                 // it lands at (5,0,2).
-                var mid = nextWaypoints[i].transform.position - this.transform.position;
-                hndl.position = this.transform.position + mid * 0.5f;
-                WaypointBezierGizmo gizmo = hndl.gameObject.AddComponent<WaypointBezierGizmo>();
+                var toNext = nextWaypoints[i].transform.position - this.transform.position;
+                handle.position = this.transform.position + toNext * 0.5f;
+                WaypointBezierGizmo gizmo = handle.gameObject.AddComponent<WaypointBezierGizmo>();
                 gizmo.gizmoType = WaypointBezierGizmo.GizmoType.Cube;
                 gizmo.gizmoSize = Vector3.one * 0.5f;
                 gizmo.gizmoColor = Color.red;
             }
-            handles.Add(hndl);
+            handles.Add(handle);
         }
     }
 
@@ -92,14 +92,14 @@ public class Waypoint : MonoBehaviour
     //Use this for getting random waypoint through List exclusion
     public Waypoint GetNextWaypoint(out int selectedIndex, List<Waypoint> exclusionList = null)
     {
-        Waypoint retVal = null;
-        List<Waypoint> _nextWaypoints = new List<Waypoint>();
+        Waypoint chosen = null;
+        List<Waypoint> candidates = new List<Waypoint>();
         selectedIndex = 0;
 
         if (exclusionList == null)
         {
             // Without exclusions this is the same list, not a copy.
-            _nextWaypoints = nextWaypoints;
+            candidates = nextWaypoints;
         }
         else
         {
@@ -107,7 +107,7 @@ public class Waypoint : MonoBehaviour
             {
                 if (exclusionList.Contains(nextWaypoints[i]) == false)
                 {
-                    _nextWaypoints.Add(nextWaypoints[i]);
+                    candidates.Add(nextWaypoints[i]);
                 }
             }
         }
@@ -117,24 +117,24 @@ public class Waypoint : MonoBehaviour
             // The integer Random.Range excludes its upper bound. If everything was excluded,
             // Range(0,0) gives 0, the check fails and null is returned. selectedIndex indexes
             // nextWaypoints (and so handles), not the filtered list.
-            int r = Random.Range(0, _nextWaypoints.Count);
-            if (r < _nextWaypoints.Count)
+            int pick = Random.Range(0, candidates.Count);
+            if (pick < candidates.Count)
             {
-                retVal = _nextWaypoints[r];
-                selectedIndex = nextWaypoints.IndexOf(retVal);
+                chosen = candidates[pick];
+                selectedIndex = nextWaypoints.IndexOf(chosen);
             }
         }
 
-        return retVal;
+        return chosen;
     }
 
-    public Vector3 GetNextPosition(float delta, Vector3 ctrlPos, Vector3 dstPos, out Vector3 dir)
+    public Vector3 GetNextPosition(float t, Vector3 ctrlPos, Vector3 dstPos, out Vector3 dir)
     {
-        Vector3 _currentPos = Bezier.Bezier2(myTransform.position, ctrlPos, dstPos, delta, true);
+        Vector3 currentPos = Bezier.Bezier2(myTransform.position, ctrlPos, dstPos, t, true);
         // Sampling slightly further along the curve gives the travel direction at this point.
-        Vector3 _nextPos = Bezier.Bezier2(this.transform.position, ctrlPos, dstPos, delta + Time.deltaTime, true);
-        dir = (_nextPos - _currentPos).normalized;
+        Vector3 aheadPos = Bezier.Bezier2(this.transform.position, ctrlPos, dstPos, t + Time.deltaTime, true);
+        dir = (aheadPos - currentPos).normalized;
 
-        return _currentPos;
+        return currentPos;
     }
 }

@@ -23,13 +23,13 @@ public class WaypointCarFollow : SimpleCar
     [HideInInspector]
     public int trafficID;
 
-    private float posDelta = 0f;
-    private int newWPIndex;
+    private float curveT = 0f;
+    private int branchIndex;
 
     private Rigidbody myRigidbody;
     private float derailTimer;
-    private float angularSpeed;
-    private float currentAngularSpeed;
+    private float leanAngle;
+    private float currentSteerAngle;
     /// <summary>
     /// Holds at most the last three positions; see GetVelocity.
     /// </summary>
@@ -91,7 +91,7 @@ public class WaypointCarFollow : SimpleCar
 
     /// <summary>
     /// Places the car on the waypoint at ground height and faces it toward the following waypoint;
-    /// this sets newWPIndex, which selects the curve handle once the car is moving.
+    /// this sets branchIndex, which selects the curve handle once the car is moving.
     /// </summary>
     public void SetStartWaypoint(Waypoint waypoint)
     {
@@ -100,7 +100,7 @@ public class WaypointCarFollow : SimpleCar
         Vector3 nextPosition = nextWaypoint.GetPosition();
         nextPosition.y = 0f;
         myTransform.position = nextPosition;
-        Vector3 lookTarget = nextWaypoint.GetNextWaypoint(out newWPIndex, null).GetPosition();
+        Vector3 lookTarget = nextWaypoint.GetNextWaypoint(out branchIndex, null).GetPosition();
         myTransform.LookAt(new Vector3(lookTarget.x, myTransform.position.y, lookTarget.z));
 
 
@@ -112,7 +112,7 @@ public class WaypointCarFollow : SimpleCar
         audioSource.loop = true;
         audioSource.Play();
 
-        posDelta = 0f;
+        curveT = 0f;
     }
 
     void Update()
@@ -153,24 +153,23 @@ public class WaypointCarFollow : SimpleCar
                 {
                     // Until prevWaypoint is set (the first frame after spawning) there is no
                     // segment to follow, so the position stays put and direction stays zero.
-                    myTransform.position = prevWaypoint.GetNextPosition(posDelta, prevWaypoint.handles[newWPIndex].position, lookTarget, out direction);
+                    myTransform.position = prevWaypoint.GetNextPosition(curveT, prevWaypoint.handles[branchIndex].position, lookTarget, out direction);
                     float realDistance = 0f;
                     Vector3 stepDirection = Vector3.zero;
-                    Vector3 prevPosition = prevWaypoint.GetNextPosition(0f, prevWaypoint.handles[newWPIndex].position, lookTarget, out stepDirection);
-                    // Estimates the segment length from ten chords at t = 0.1 steps, so posDelta
+                    Vector3 prevPosition = prevWaypoint.GetNextPosition(0f, prevWaypoint.handles[branchIndex].position, lookTarget, out stepDirection);
+                    // Estimates the segment length from ten chords at t = 0.1 steps, so curveT
                     // advances by distance rather than by curve parameter and speed stays even
                     // along the curve.
                     for (int i = 1; i <= 10; i++)
                     {
-                        var step = 0.1f;
-                        var t = step * i;
-                        Vector3 newPosition = prevWaypoint.GetNextPosition(t, prevWaypoint.handles[newWPIndex].position, lookTarget, out stepDirection);
+                        float t = 0.1f * i;
+                        Vector3 newPosition = prevWaypoint.GetNextPosition(t, prevWaypoint.handles[branchIndex].position, lookTarget, out stepDirection);
                         realDistance += Vector3.Distance(prevPosition, newPosition);
                         prevPosition = newPosition;
                     }
                     // Example: a segment 5 long at actualCarSpeed 10 and deltaTime 0.02 adds 0.04 to
-                    // posDelta each frame.
-                    posDelta += Time.deltaTime / realDistance * actualCarSpeed;
+                    // curveT each frame.
+                    curveT += Time.deltaTime / realDistance * actualCarSpeed;
                 }
 
                 Quaternion startRotation = myTransform.rotation;
@@ -179,13 +178,13 @@ public class WaypointCarFollow : SimpleCar
                 // Blends toward the curve heading instead of snapping, smoothing corners.
                 myTransform.rotation = Quaternion.Lerp(startRotation, resultRotation, Time.deltaTime * 5f);
 
-                // Within 0.3 units of the waypoint counts as arrival; posDelta restarts for the
+                // Within 0.3 units of the waypoint counts as arrival; curveT restarts for the
                 // new segment.
                 if ((myTransform.position - nextWaypoint.GetPosition()).magnitude < 0.3f)
                 {
-                    posDelta = 0f;
+                    curveT = 0f;
                     AddLastWaypoint(nextWaypoint);
-                    Waypoint nextNextWaypoint = nextWaypoint.GetNextWaypoint(out newWPIndex, lastWaypointsList);
+                    Waypoint nextNextWaypoint = nextWaypoint.GetNextWaypoint(out branchIndex, lastWaypointsList);
                     if (nextNextWaypoint != null)
                     {
                         prevWaypoint = nextWaypoint;
@@ -210,8 +209,8 @@ public class WaypointCarFollow : SimpleCar
             Vector3 projectedLookAt = myTransform.InverseTransformPoint(myTransform.position + lastForward * 10f);
             // Lean angle is clamped to plus or minus maxLeanAngle; its sign comes from which side
             // the previous forward lies on.
-            angularSpeed = Mathf.Clamp(Vector3.Angle(myTransform.forward, lastForward) * -1f * Mathf.Sign(projectedLookAt.x) * GetVelocity().magnitude * Time.deltaTime, -maxLeanAngle, maxLeanAngle);
-            myLeanPivot.localRotation = Quaternion.Euler(0f, 0f, angularSpeed);
+            leanAngle = Mathf.Clamp(Vector3.Angle(myTransform.forward, lastForward) * -1f * Mathf.Sign(projectedLookAt.x) * GetVelocity().magnitude * Time.deltaTime, -maxLeanAngle, maxLeanAngle);
+            myLeanPivot.localRotation = Quaternion.Euler(0f, 0f, leanAngle);
 
             posHistory.Add(myTransform.position);
             if (posHistory.Count > 3)
@@ -256,12 +255,12 @@ public class WaypointCarFollow : SimpleCar
         wheelsRear.Rotate(rotationSpeed, 0f, 0f, Space.Self);
         wheelFL.Rotate(rotationSpeed, 0f, 0f);
         wheelFR.Rotate(rotationSpeed, 0f, 0f);
-        currentAngularSpeed = Mathf.Lerp(currentAngularSpeed, angularSpeed, 0.2f);
+        currentSteerAngle = Mathf.Lerp(currentSteerAngle, leanAngle, 0.2f);
         // Steering is reset to identity and reapplied each frame so it does not accumulate.
         wheelFLPivot.localRotation = Quaternion.identity;
-        wheelFLPivot.Rotate(0f, currentAngularSpeed, 0f, Space.Self);
+        wheelFLPivot.Rotate(0f, currentSteerAngle, 0f, Space.Self);
         wheelFRPivot.localRotation = Quaternion.identity;
-        wheelFRPivot.Rotate(0f, currentAngularSpeed, 0f, Space.Self);
+        wheelFRPivot.Rotate(0f, currentSteerAngle, 0f, Space.Self);
     }
 
     private void AddLastWaypoint(Waypoint waypoint)
@@ -352,16 +351,16 @@ public class WaypointCarFollow : SimpleCar
     IEnumerator BlinkUpdate()
     {
         int count = 0;
-        bool change = false;
+        bool showOriginal = false;
         yield return new WaitForSeconds (0.3f);
         // Ten toggles 0.2 s apart, then the original attenuation is restored.
         while (count++ < 10)
         {
             for (int i = 0; i < myCachedRenderers.Length; i++)
             {
-                myCachedRenderers[i].material.SetFloat("_LightAtten", change ? originalLight : 0.8f);
+                myCachedRenderers[i].material.SetFloat("_LightAtten", showOriginal ? originalLight : 0.8f);
             }
-            change = !change;
+            showOriginal = !showOriginal;
             yield return new WaitForSeconds (0.2f);
         }
         for (int i = 0; i < myCachedRenderers.Length; i++)
@@ -370,15 +369,15 @@ public class WaypointCarFollow : SimpleCar
         }
     }
 
-    void OnTriggerEnter(Collider c)
+    void OnTriggerEnter(Collider other)
     {
-        if (c.CompareTag("Player"))
+        if (other.CompareTag("Player"))
             CollisionWithPlayer();
     }
 
-    void OnCollisionEnter(Collision c)
+    void OnCollisionEnter(Collision collision)
     {
-        if (c.collider.gameObject.CompareTag("Player") || c.collider.gameObject.CompareTag("Enemy") || c.collider.gameObject.CompareTag("Civil"))
+        if (collision.collider.gameObject.CompareTag("Player") || collision.collider.gameObject.CompareTag("Enemy") || collision.collider.gameObject.CompareTag("Civil"))
         {
             // Hands the car to physics and pushes it away from the contact with a fixed force of
             // 250.
@@ -386,7 +385,7 @@ public class WaypointCarFollow : SimpleCar
             StopParticles();
             smokeParticles.enableEmission = true;
             myRigidbody.isKinematic = false;
-            myRigidbody.AddForceAtPosition(-c.contacts[0].normal * 250f, c.contacts[0].point);
+            myRigidbody.AddForceAtPosition(-collision.contacts[0].normal * 250f, collision.contacts[0].point);
         }
     }
 
@@ -398,6 +397,6 @@ public class WaypointCarFollow : SimpleCar
         lastWaypointsList.Clear();
         prevWaypoint = null;
         nextWaypoint = null;
-        posDelta = 0f;
+        curveT = 0f;
     }
 }

@@ -10,12 +10,12 @@ public class WaypointRoute : MonoBehaviour
     {
         // A negative ID picks a random start. Too large an ID is clamped to the last start: ID 5
         // with 3 starts gives index 2.
-        int _r = (waypointID < 0) ? Random.Range(0, startWaypoints.Count) : waypointID;
-        _r = (_r >= startWaypoints.Count) ? (startWaypoints.Count - 1) : _r;
-        return startWaypoints[_r];
+        int index = (waypointID < 0) ? Random.Range(0, startWaypoints.Count) : waypointID;
+        index = (index >= startWaypoints.Count) ? (startWaypoints.Count - 1) : index;
+        return startWaypoints[index];
     }
 
-    private void TryInitWPArray()
+    private void EnsureStartWaypoints()
     {
         if (startWaypoints == null)
             startWaypoints = new List<Waypoint>();
@@ -23,7 +23,7 @@ public class WaypointRoute : MonoBehaviour
 
     public void AddStartWaypoint(Waypoint waypoint)
     {
-        TryInitWPArray();
+        EnsureStartWaypoints();
         // Each start waypoint is stored only once.
         if (startWaypoints.Contains(waypoint) == false)
             startWaypoints.Add(waypoint);
@@ -38,20 +38,20 @@ public class WaypointRoute : MonoBehaviour
 
     public string WaypointsToString()
     {
-        string _result = string.Empty;
+        string result = string.Empty;
 
         for (int i = 0; i < startWaypoints.Count; i++)
         {
             if (i == 0)
-                _result = startWaypoints[i].name;
+                result = startWaypoints[i].name;
             else
-                _result += ", " + startWaypoints[i].name;
+                result += ", " + startWaypoints[i].name;
         }
 
         // Shortens names for display: "Waypoint_3, Waypoint_7" becomes "3, 7".
-        _result = _result.Replace("Waypoint_", string.Empty);
+        result = result.Replace("Waypoint_", string.Empty);
 
-        return _result;
+        return result;
     }
 
     public bool IsStartingWaypoint(Waypoint waypoint)
