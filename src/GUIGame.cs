@@ -75,7 +75,7 @@ public class GUIGame : MonoBehaviour
     private bool canSkipRewardingAnimation = false;
     private bool skipRewardingAnimation = false;
     private bool coinRewardingAnimationFinished = false;
-    private bool blueprintRewardingAnimationFinisher = false;
+    private bool blueprintRewardingAnimationFinished = false;
 
     public Animator animatorInGameCoins;
     public Animator animatorInGameBlueprints;
@@ -361,9 +361,6 @@ public class GUIGame : MonoBehaviour
         // The frame object is shown only for this one render.
         Singleton<GameController>.Instance.CarScript.CarCamera.SetAbsolutePos();
 
-        Vector3 newParentPos = Vector3.zero;
-        Vector3 newPlayerPos = Singleton<GameController>.Instance.CarScript.MyTransform.position;
-
         if (snapshotFrameGo != null)
         {
             snapshotFrameGo.SetActive(true);
@@ -410,15 +407,13 @@ public class GUIGame : MonoBehaviour
     /// </summary>
     IEnumerator CreateSnapshotCoroutine()
     {
-        Color flashColor = Color.black;
-        snapshotFlash.color = flashColor;
+        snapshotFlash.color = Color.black;
         float t = 0;
 
         while (t < 1)
         {
             t += Time.deltaTime * 6;
-            flashColor = Color.Lerp(Color.black, Color.white, t);
-            snapshotFlash.color = flashColor;
+            snapshotFlash.color = Color.Lerp(Color.black, Color.white, t);
 
             yield return 0;
         }
@@ -432,8 +427,7 @@ public class GUIGame : MonoBehaviour
         while (t < 1)
         {
             t += Time.deltaTime * 6;
-            flashColor = Color.Lerp(Color.white, alphaColor, t);
-            snapshotFlash.color = flashColor;
+            snapshotFlash.color = Color.Lerp(Color.white, alphaColor, t);
 
             yield return 0;
         }
@@ -474,19 +468,19 @@ public class GUIGame : MonoBehaviour
 
     void SetPaintLines()
     {
-        LevelSettings levelSet = Singleton<GameSettings>.Instance.LevelPreferences.CurrentLevel;
+        LevelSettings level = Singleton<GameSettings>.Instance.LevelPreferences.CurrentLevel;
         // Assumes paintLinesRectTransform has at least as many entries as the level has rewards. A
         // rewarded milestone hides its marker.
-        for (int i = 0; i < levelSet.rewards.Length; i++)
+        for (int i = 0; i < level.rewards.Length; i++)
         {
-            RewardStruct rew = levelSet.rewards[i];
-            if (rew.isRewarded == true)
+            RewardStruct reward = level.rewards[i];
+            if (reward.isRewarded == true)
             {
                 paintLinesRectTransform[i].gameObject.SetActive(false);
             }
             else
             {
-                float normalizedPercent = rew.unlockPercent / 100f;
+                float normalizedPercent = reward.unlockPercent / 100f;
                 paintLinesRectTransform[i].anchoredPosition = new Vector2(paintProgressBar.rectTransform.rect.width * normalizedPercent, paintLinesRectTransform[i].anchoredPosition.y);
             }
         }
@@ -602,13 +596,12 @@ public class GUIGame : MonoBehaviour
             if (diffusion)
             {
                 //Convert texture into png  
-                byte[] _bytes = snapTexture.EncodeToPNG();
+                byte[] pngBytes = snapTexture.EncodeToPNG();
 
                 //Save to path  
-                string filePath = "snapshot.png";
-                filePath = Application.persistentDataPath + "/" + filePath;
+                string filePath = Application.persistentDataPath + "/snapshot.png";
 
-                File.WriteAllBytes(filePath, _bytes);
+                File.WriteAllBytes(filePath, pngBytes);
 
 
 
@@ -648,9 +641,9 @@ public class GUIGame : MonoBehaviour
         CrossFadeAlphaCanvasGroup(cgs, from, to, duration, active, immediate, deactivateAtEnd);
     }
 
-    void CrossFadeAlphaCanvasGroup(CanvasGroup[] cg, float from, float to, float duration, bool active = true, bool immediate = true, bool deactivateAtEnd = false)
+    void CrossFadeAlphaCanvasGroup(CanvasGroup[] cgs, float from, float to, float duration, bool active = true, bool immediate = true, bool deactivateAtEnd = false)
     {
-        StartCoroutine(CrossFadeAlphaCanvasGroupCoroutine(cg, from, to, duration, active, immediate, deactivateAtEnd));
+        StartCoroutine(CrossFadeAlphaCanvasGroupCoroutine(cgs, from, to, duration, active, immediate, deactivateAtEnd));
     }
 
     /// <summary>
@@ -1286,7 +1279,7 @@ public class GUIGame : MonoBehaviour
 
             // This waits for the blueprint count to finish too, or for a skip, before stopping the
             // loop sound and firing both animators.
-            if (isAnimationFinished && blueprintRewardingAnimationFinisher || skipRewardingAnimation == true)
+            if (isAnimationFinished && blueprintRewardingAnimationFinished || skipRewardingAnimation == true)
             {
                 MusicManager.Instance.StopSound();
                 yield return new WaitForSeconds(0.6f);
@@ -1335,7 +1328,7 @@ public class GUIGame : MonoBehaviour
                     if (animatedValue >= highestValue)
                     {
                         isAnimationFinished = true;
-                        blueprintRewardingAnimationFinisher = true;
+                        blueprintRewardingAnimationFinished = true;
                     }
                     else
                     {
@@ -1354,7 +1347,7 @@ public class GUIGame : MonoBehaviour
                 else
                 {
                     isAnimationFinished = true;
-                    blueprintRewardingAnimationFinisher = true;
+                    blueprintRewardingAnimationFinished = true;
                 }
             }
 

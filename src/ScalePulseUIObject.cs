@@ -9,7 +9,7 @@ public class ScalePulseUIObject : MonoBehaviour
 {
     private RectTransform myRect;
     private float t;
-    private float p;
+    private float elapsed;
     private Vector3 originalScale;
 
     public Vector3 scaleMin = Vector3.one;
@@ -27,8 +27,8 @@ public class ScalePulseUIObject : MonoBehaviour
 
     void Update()
     {
-        t = Mathf.PingPong(p, pulseDuration) / pulseDuration;
-        p += Time.deltaTime;
+        t = Mathf.PingPong(elapsed, pulseDuration) / pulseDuration;
+        elapsed += Time.deltaTime;
 
         myRect.localScale = Vector3.Lerp(scaleMin * minScaleFactor, scaleMax * maxScaleFactor, t);
     }
@@ -53,6 +53,6 @@ public class ScalePulseUIObject : MonoBehaviour
             myRect.localScale = originalScale;
 
         t = 0;
-        p = 0;
+        elapsed = 0;
     }
 }

@@ -25,8 +25,8 @@ public class Ui3DCoinLabel : MonoBehaviour {
     /// Reuses the first pooled label whose animation is not playing; if all are busy, no label is
     /// shown for this pickup.
     /// </summary>
-    void OnTriggerEnter(Collider c) {
-        if (c.CompareTag("Player")) {
+    void OnTriggerEnter(Collider other) {
+        if (other.CompareTag("Player")) {
 
             // Assumes Update has already found the container; a trigger before that would hit a
             // null reference.
@@ -35,13 +35,13 @@ public class Ui3DCoinLabel : MonoBehaviour {
 
                 if (!animation.isPlaying) {
                     // Places the label one unit above the pickup.
-                    coinsContainer.objects[i].transform.position = this.transform.position + new Vector3(0, 1, 0);
+                    coinsContainer.objects[i].transform.position = this.transform.position + Vector3.up;
                     // The value is truncated toward zero, so 2.9 shows as "+2".
                     coinsContainer.objects[i].transform.FindChild("Text1").GetComponent<UnityEngine.UI.Text>().text = "+" + (int) collectable.value;
 
-                    UnityEngine.UI.Text t2 = coinsContainer.objects[i].transform.FindChild("Text2").GetComponent<UnityEngine.UI.Text>();
-                    t2.color = textColor;
-                    t2.text = "+" + (int) collectable.value;
+                    UnityEngine.UI.Text text2Label = coinsContainer.objects[i].transform.FindChild("Text2").GetComponent<UnityEngine.UI.Text>();
+                    text2Label.color = textColor;
+                    text2Label.text = "+" + (int) collectable.value;
 
                     coinsContainer.objects[i].SetActive(true);
                     animation.Play();

@@ -27,17 +27,17 @@ public class UiParticleEmitter : MonoBehaviour
 		firstArrived = false;
 		for(int i = 0; i < amount; i++)
 		{
-			GameObject p = null;
+			GameObject clone = null;
 			if(particle != null)
 			{
-				p = Instantiate(particle) as GameObject;
-				p.transform.SetParent(transform);
-				p.transform.position = from.position;
-				p.SetActive(false);
+				clone = Instantiate(particle);
+				clone.transform.SetParent(transform);
+				clone.transform.position = from.position;
+				clone.SetActive(false);
 			}
 			// A negative age is the wait before the particle sets off.
 			ages.Add(-i * interval);
-			particles.Add(p);
+			particles.Add(clone);
 			starts.Add(from.position);
 		}
 	}
@@ -58,21 +58,21 @@ public class UiParticleEmitter : MonoBehaviour
 		for(int i = ages.Count - 1; i >= 0; i--)
 		{
 			ages[i] += Time.deltaTime;
-			GameObject p = particles[i];
+			GameObject particleObject = particles[i];
 			if(ages[i] < 0f) continue;
 			if(ages[i] < flyTime)
 			{
-				if(p != null)
+				if(particleObject != null)
 				{
-					p.SetActive(true);
-					p.transform.position = Vector3.Lerp(starts[i], target.position, ages[i] / flyTime);
+					particleObject.SetActive(true);
+					particleObject.transform.position = Vector3.Lerp(starts[i], target.position, ages[i] / flyTime);
 				}
 				continue;
 			}
-			if(p != null)
+			if(particleObject != null)
 			{
-				p.SetActive(false);
-				Destroy(p);
+				particleObject.SetActive(false);
+				Destroy(particleObject);
 			}
 			ages.RemoveAt(i);
 			particles.RemoveAt(i);

@@ -33,32 +33,32 @@ public class UiPowerUp : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        PowerUpManager.PuReturn r = Singleton<PowerUpManager>.Instance.GetActivePowerUps();
+        PowerUpManager.PuReturn activePowerUp = Singleton<PowerUpManager>.Instance.GetActivePowerUps();
 
         // A different type arriving while one is shown resets the state, so the next block
         // re-shows the badge with the new icon and replays the animation.
-        if (isActive && (r.type != PowerUpType.Count)) {
-            if (currentType != r.type) {
+        if (isActive && (activePowerUp.type != PowerUpType.Count)) {
+            if (currentType != activePowerUp.type) {
                 isActive = false;
             }
         }
 
         // Only a power-up with time left is shown; a zero duration never opens the badge.
-        if (!isActive && r.type != PowerUpType.Count && r.duration > 0) {
-            currentType = r.type;
+        if (!isActive && activePowerUp.type != PowerUpType.Count && activePowerUp.duration > 0) {
+            currentType = activePowerUp.type;
             isActive = true;
             container.SetActive(true);
-            SetIcon(r.type);
+            SetIcon(activePowerUp.type);
             animation.Play();
         }
 
-        if (isActive && r.duration > 0) {
+        if (isActive && activePowerUp.duration > 0) {
             // Seconds are truncated, so 4.7 remaining displays as "4".
-            timeLabel.text = ((int)r.duration).ToString();
+            timeLabel.text = ((int)activePowerUp.duration).ToString();
         }
 
         // Hides the badge once the duration runs out, even if the type is still reported.
-        if (isActive && r.duration <= 0) {
+        if (isActive && activePowerUp.duration <= 0) {
             isActive = false;
             container.SetActive(false);
         }

@@ -126,14 +126,12 @@ public class UiRewards : MonoBehaviour
     /// </summary>
     public void CheckAndNotifyInGame()
     {
-        bool notified = false;
         LevelSettings level = Singleton<GameSettings>.Instance.LevelPreferences.levelSettings[currentLevel];
         for (int i = 0 ; i < level.rewards.Length ; i++)
         {
             if (level.IsGoalCompleted(i, Singleton<GameController>.Instance.maskCamera.PercentCompleted) &&
                 !level.rewards[i].isRewarded && !isNotified[i] && !level.rewards[i].rewardingAnimation)
             {
-                notified = true;
                 isNotified[i] = true;
                 // With instantiate false and the default index, this configures rewards[0]. The
                 // lines below act on the last entry, which is the same object when the list holds
@@ -278,8 +276,7 @@ public class UiRewards : MonoBehaviour
     /// </summary>
     public IEnumerator IE_AfterscreenAnimation(bool anim = true)
     {
-        int levelIndex = currentLevel;
-        LevelSettings level = Singleton<GameSettings>.Instance.LevelPreferences.levelSettings[levelIndex];
+        LevelSettings level = Singleton<GameSettings>.Instance.LevelPreferences.levelSettings[currentLevel];
         float currentVisualPercent = 0;
         float paintedPercent = Singleton<GameController>.Instance.maskCamera.PercentCompleted;
         
@@ -325,20 +322,20 @@ public class UiRewards : MonoBehaviour
             }
             else
             {
-                float barPercentLenght = 0;
+                float barPercentLength = 0;
                 float progressBarPercent = 0;
                 // The bar is split into two equal halves. The first half covers the span from
                 // reward 0 to reward 1. For example, with thresholds 30/60/90 and 45% shown,
                 // 100/30 = 3.333 and (45-30)/100*3.333*0.5 = 0.25.
                 if (currentVisualPercent >= level.rewards[0].GetUnlockPercent() && currentVisualPercent <= level.rewards[1].GetUnlockPercent())
                 { 
-                    barPercentLenght = 100f/(level.rewards[1].GetUnlockPercent() - level.rewards[0].GetUnlockPercent());
-                    progressBarPercent = (currentVisualPercent - level.rewards[0].GetUnlockPercent()) / 100f * barPercentLenght * 0.5f;
+                    barPercentLength = 100f/(level.rewards[1].GetUnlockPercent() - level.rewards[0].GetUnlockPercent());
+                    progressBarPercent = (currentVisualPercent - level.rewards[0].GetUnlockPercent()) / 100f * barPercentLength * 0.5f;
                 }
                 else if (currentVisualPercent >= level.rewards[1].GetUnlockPercent() && currentVisualPercent <= level.rewards[2].GetUnlockPercent())
                 {
-                    barPercentLenght = 100f/(level.rewards[2].GetUnlockPercent() - level.rewards[1].GetUnlockPercent());
-                    progressBarPercent = (currentVisualPercent - level.rewards[1].GetUnlockPercent()) / 100f * barPercentLenght * 0.5f + 0.5f; 
+                    barPercentLength = 100f/(level.rewards[2].GetUnlockPercent() - level.rewards[1].GetUnlockPercent());
+                    progressBarPercent = (currentVisualPercent - level.rewards[1].GetUnlockPercent()) / 100f * barPercentLength * 0.5f + 0.5f; 
                     // Keeps the fill within the bar's 0..1 range.
                     if (progressBarPercent > 1)
                     {
@@ -422,15 +419,15 @@ public class UiRewards : MonoBehaviour
                                 }
                                 else if (level.rewards[i].rewardType == Rewards.UnlockMap || level.rewards[i].rewardType == Rewards.FreeCar || level.rewards[i].rewardType == Rewards.UnlockCarPrice)
                                 {
-                                    GameObject go = rewards[i].transform.FindChild("AnimatedLock").gameObject;
-                                    go.SetActive(true);
+                                    GameObject animatedLock = rewards[i].transform.FindChild("AnimatedLock").gameObject;
+                                    animatedLock.SetActive(true);
                                     yield return new WaitForSeconds(delayAfterRewardAnimation);
                                     loopSound.Play();
                                 }
                                 else if (level.rewards[i].rewardType == Rewards.FreeSave)
                                 {
-                                    GameObject go = rewards[i].transform.FindChild("FreeLastSaveAnimation").gameObject;
-                                    go.SetActive(true);
+                                    GameObject freeLastSaveAnimation = rewards[i].transform.FindChild("FreeLastSaveAnimation").gameObject;
+                                    freeLastSaveAnimation.SetActive(true);
                                     yield return new WaitForSeconds(delayAfterRewardAnimation);
                                     loopSound.Play();
                                 }
@@ -460,13 +457,13 @@ public class UiRewards : MonoBehaviour
                                 }
                                 if (level.rewards[i].rewardType == Rewards.UnlockMap || level.rewards[i].rewardType == Rewards.FreeCar || level.rewards[i].rewardType == Rewards.UnlockCarPrice)
                                 {
-                                    GameObject go = rewards[i].transform.FindChild("AnimatedLock").gameObject;
-                                    go.SetActive(false);
+                                    GameObject animatedLock = rewards[i].transform.FindChild("AnimatedLock").gameObject;
+                                    animatedLock.SetActive(false);
                                 }
                                 else if (level.rewards[i].rewardType == Rewards.FreeSave)
                                 {
-                                    GameObject go = rewards[i].transform.FindChild("FreeLastSaveAnimation").gameObject;
-                                    go.SetActive(false);
+                                    GameObject freeLastSaveAnimation = rewards[i].transform.FindChild("FreeLastSaveAnimation").gameObject;
+                                    freeLastSaveAnimation.SetActive(false);
                                 }
                             }
                         }
@@ -490,30 +487,30 @@ public class UiRewards : MonoBehaviour
     /// </summary>
     void UpdateGameCoins()
     {
-        var go = GameObject.Find("Canvas");
-        if (go != null)
+        var canvas = GameObject.Find("Canvas");
+        if (canvas != null)
         {
-            go.GetComponent<GUIGame>().uiMainBar.UpdateCoins(true, false);
+            canvas.GetComponent<GUIGame>().uiMainBar.UpdateCoins(true, false);
         }
     }
 
     void UpdateGameBlueprints()
     {
-        var go = GameObject.Find("Canvas");
-        if (go != null)
+        var canvas = GameObject.Find("Canvas");
+        if (canvas != null)
         {
-            go.GetComponent<GUIGame>().uiMainBar.UpdateBlueprints(true, false);
+            canvas.GetComponent<GUIGame>().uiMainBar.UpdateBlueprints(true, false);
         }
     }
 
     void UpdateGameBattery()
     {
-        var go = GameObject.Find("Canvas");
-        if (go != null)
+        var canvas = GameObject.Find("Canvas");
+        if (canvas != null)
         {
-            go.GetComponent<GUIGame>().uiMainBar.UpdateBattery();
+            canvas.GetComponent<GUIGame>().uiMainBar.UpdateBattery();
             // Tints the battery text green for 1 second to mark the gain.
-            go.GetComponent<GUIGame>().uiMainBar.SetBatteryTextColor(1f, Color.green);
+            canvas.GetComponent<GUIGame>().uiMainBar.SetBatteryTextColor(1f, Color.green);
         }
     }
 
@@ -576,12 +573,12 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
             // The scale is reset to 1 because reparenting under a scaled canvas may otherwise
             // leave the copy at a different scale.
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -607,19 +604,19 @@ public class UiRewards : MonoBehaviour
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(true);
             reward.transform.FindChild(path+"LayoutBlueprint/Value").GetComponent<Text>().text = "+"+Functions.GetCurrencyFormat(blueprints);
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
         reward.transform.FindChild(path+"Description").gameObject.SetActive(false);
         // Some prefabs have no percentage label, so it is set only when present.
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         // Only new copies are added. Reused entries are already in the list.
         if (instantiate)
@@ -639,10 +636,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -666,18 +663,18 @@ public class UiRewards : MonoBehaviour
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(true);
             reward.transform.FindChild(path+"Layout/CoinValue").GetComponent<Text>().text = "+"+Functions.GetCurrencyFormat(coins);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
         reward.transform.FindChild(path+"Description").gameObject.SetActive(false);
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {
@@ -696,10 +693,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -720,20 +717,20 @@ public class UiRewards : MonoBehaviour
         {
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Description").gameObject.SetActive(true);
         reward.transform.FindChild(path+"Description").GetComponent<Text>().text = "FREE\nLAST SAVE";
         reward.transform.FindChild(path+"Description").GetComponent<Text>().alignment = TextAnchor.MiddleCenter;
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {
@@ -752,10 +749,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -775,22 +772,22 @@ public class UiRewards : MonoBehaviour
         {
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
                 // Only the next-map reward shows this outline. Every other AddReward method hides
                 // it, so reusing an entry clears the outline left by a previous map reward.
-                go.SetActive(true);
+                starOutlineMap.SetActive(true);
             }
         }
         reward.transform.FindChild(path+"Description").gameObject.SetActive(true);
         reward.transform.FindChild(path+"Description").GetComponent<Text>().text = "UNLOCK\nNEXT MAP";
         reward.transform.FindChild(path+"Description").GetComponent<Text>().alignment = TextAnchor.MiddleCenter;
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {
@@ -809,10 +806,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -832,20 +829,20 @@ public class UiRewards : MonoBehaviour
         {
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Description").gameObject.SetActive(true);
         reward.transform.FindChild(path+"Description").GetComponent<Text>().text = "UNLOCK\nNEXT CAR";
         reward.transform.FindChild(path+"Description").GetComponent<Text>().alignment = TextAnchor.MiddleCenter;
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {
@@ -864,10 +861,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -887,20 +884,20 @@ public class UiRewards : MonoBehaviour
         {
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Description").gameObject.SetActive(true);
         reward.transform.FindChild(path+"Description").GetComponent<Text>().text = "REFILL\nBATTERIES";
         reward.transform.FindChild(path+"Description").GetComponent<Text>().alignment = TextAnchor.MiddleCenter;
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {
@@ -919,10 +916,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -942,20 +939,20 @@ public class UiRewards : MonoBehaviour
         {
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Description").gameObject.SetActive(true);
         reward.transform.FindChild(path+"Description").GetComponent<Text>().text = "+1 BATTERY\nSLOT";
         reward.transform.FindChild(path+"Description").GetComponent<Text>().alignment = TextAnchor.MiddleCenter;
         reward.transform.FindChild(path+"Car").gameObject.SetActive(false);
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {
@@ -974,10 +971,10 @@ public class UiRewards : MonoBehaviour
         GameObject reward;
         if (instantiate)
         {
-            reward = Instantiate(prefab) as GameObject;
+            reward = Instantiate(prefab);
             reward.transform.SetParent(transform);
             reward.transform.localPosition = Vector3.zero;
-            reward.transform.localScale = new Vector3(1,1,1);
+            reward.transform.localScale = Vector3.one;
         }
         else
         {
@@ -997,10 +994,10 @@ public class UiRewards : MonoBehaviour
         {
             reward.transform.FindChild(path+"Layout").gameObject.SetActive(false);
             reward.transform.FindChild(path+"LayoutBlueprint").gameObject.SetActive(false);
-            GameObject go = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
-            if (go != null)
+            GameObject starOutlineMap = (reward.transform.FindChild(path+"StarOutlineMap").gameObject);
+            if (starOutlineMap != null)
             {
-                go.SetActive(false);
+                starOutlineMap.SetActive(false);
             }
         }
         reward.transform.FindChild(path+"Description").gameObject.SetActive(true);
@@ -1011,10 +1008,10 @@ public class UiRewards : MonoBehaviour
         reward.transform.FindChild(path+"Car").gameObject.SetActive(true);
         // carID indexes the car settings directly and must lie within that array.
         reward.transform.FindChild(path+"Car").GetComponent<Image>().sprite = Singleton<GameSettings>.Instance.CarPreferences.carSettings[carID].uiSprite;
-        Transform tf = reward.transform.FindChild(path+"TextPercent");
-        if (tf != null)
+        Transform percentLabel = reward.transform.FindChild(path+"TextPercent");
+        if (percentLabel != null)
         {
-            tf.GetComponent<Text>().text = unlockPercentage+"%";
+            percentLabel.GetComponent<Text>().text = unlockPercentage+"%";
         }
         if (instantiate)
         {

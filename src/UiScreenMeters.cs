@@ -179,7 +179,7 @@ public class UiScreenMeters : MonoBehaviour {
     /// </summary>
     private IEnumerator IE_ActivateDailyTask() {
         int lastMeters = dtp.CurrentMeters;
-        float currentVisualMeters = (float) lastMeters;
+        float currentVisualMeters = lastMeters;
         float travelledMeters = (int) Singleton<GameController>.Instance.MetersTravelled;
 
         // If this run completes the task, the bar stops at the goal, e.g. 800 stored plus 500 run
@@ -316,7 +316,7 @@ public class UiScreenMeters : MonoBehaviour {
     
     private void SetDTVisualProgressBar() {
         // Fill is current over goal, e.g. 250 of 1000 gives 0.25.
-        dtProgressBar.fillAmount = (float) dtp.CurrentMeters / (float) dtp.GeneratedMeters;
+        dtProgressBar.fillAmount = (float) dtp.CurrentMeters / dtp.GeneratedMeters;
 
         dtCurrentMeters.text = Functions.GetMetersFormat(dtp.CurrentMeters);
         dtMaxMeters.text = Functions.GetMetersFormat(dtp.GeneratedMeters);
@@ -331,11 +331,10 @@ public class UiScreenMeters : MonoBehaviour {
     private IEnumerator IE_ActivateAchievements() {
         // Total before this run, assuming this run's meters are already added into
         // totalMetersTraveled.
-        int lastMeters = (int) Singleton<GameSettings>.Instance.data.totalMetersTraveled - (int) Singleton<GameController>.Instance.MetersTravelled;
+        int lastMeters = Singleton<GameSettings>.Instance.data.totalMetersTraveled - (int) Singleton<GameController>.Instance.MetersTravelled;
 
         int decMeters = 0;
 
-        int fromMeters = 0;
         int toMeters = 0;
         float endMeters = 0f;
         float currentVisualMeters = lastMeters;
@@ -353,9 +352,8 @@ public class UiScreenMeters : MonoBehaviour {
             else
                 decMeters = 0;
 
-            fromMeters = lastMeters - decMeters;
             toMeters = currentAchievementFinished.unlockMeters - decMeters;
-            endMeters = (int) Singleton<GameSettings>.Instance.data.totalMetersTraveled <= currentAchievementFinished.unlockMeters ? 
+            endMeters = Singleton<GameSettings>.Instance.data.totalMetersTraveled <= currentAchievementFinished.unlockMeters ? 
                 (int) Singleton<GameSettings>.Instance.data.totalMetersTraveled : 
                 currentAchievementFinished.unlockMeters;
 
@@ -368,9 +366,8 @@ public class UiScreenMeters : MonoBehaviour {
             else
                 decMeters = 0;
 
-            fromMeters = lastMeters - decMeters;
             toMeters = currentAchievementInProgress.unlockMeters - decMeters;
-            endMeters = (int) Singleton<GameSettings>.Instance.data.totalMetersTraveled <= currentAchievementInProgress.unlockMeters ? 
+            endMeters = Singleton<GameSettings>.Instance.data.totalMetersTraveled <= currentAchievementInProgress.unlockMeters ? 
                 (int) Singleton<GameSettings>.Instance.data.totalMetersTraveled :
                 currentAchievementInProgress.unlockMeters;
 
@@ -416,7 +413,7 @@ public class UiScreenMeters : MonoBehaviour {
         aClaimButton.SetActive(false);
         // Shows the pre-run state; the label is raised to the segment start if the old total lay
         // below it, while the fill uses the raw value.
-        int lastMeters = (int) Singleton<GameSettings>.Instance.data.totalMetersTraveled - (int) Singleton<GameController>.Instance.MetersTravelled;
+        int lastMeters = Singleton<GameSettings>.Instance.data.totalMetersTraveled - (int) Singleton<GameController>.Instance.MetersTravelled;
 
         int tempLastMeters = lastMeters;
         int fromMeters;
@@ -435,7 +432,7 @@ public class UiScreenMeters : MonoBehaviour {
             int currentMeters = lastMeters - fromMeters;
             toMeters = currentAchievementFinished.unlockMeters - fromMeters;
 
-            aProgressBar.fillAmount = (float) currentMeters / (float) toMeters;
+            aProgressBar.fillAmount = (float) currentMeters / toMeters;
 
 			aFromMeters.text = Functions.GetMetersFormat(fromMeters);
 			aToMeters.text = Functions.GetMetersFormat(currentAchievementFinished.unlockMeters);
@@ -455,7 +452,7 @@ public class UiScreenMeters : MonoBehaviour {
             int currentMeters = lastMeters - fromMeters;
             toMeters = currentAchievementInProgress.unlockMeters - fromMeters;
 
-            aProgressBar.fillAmount = (float) currentMeters / (float) toMeters;
+            aProgressBar.fillAmount = (float) currentMeters / toMeters;
 
             aFromMeters.text = Functions.GetMetersFormat(fromMeters);
             aToMeters.text = Functions.GetMetersFormat(currentAchievementInProgress.unlockMeters);
