@@ -216,9 +216,9 @@ public class AchievementsPreferences : Singleton<AchievementsPreferences>
 	public	AchievementSettings CheckAchievements ()
 	{
 		for (int i=0; i<achievementSettings.Count; i++) {
-			// The distance is truncated to an int before the comparison, so 99.9 meters does not
-			// reach a threshold of 100.
-			if (achievementSettings [i].state == AchievementState.locked && achievementSettings [i].unlockMeters <= (int)Singleton<GameSettings>.Instance.data.totalMetersTraveled) {
+			// The distance is kept in whole meters (truncated as each ride is added), so 99.9 meters
+			// does not reach a threshold of 100.
+			if (achievementSettings [i].state == AchievementState.locked && achievementSettings [i].unlockMeters <= Singleton<GameSettings>.Instance.data.totalMetersTraveled) {
 				achievementSettings [i].state = AchievementState.unlocked;
 				return achievementSettings[i];
 			}
@@ -236,10 +236,10 @@ public class AchievementsPreferences : Singleton<AchievementsPreferences>
 		return null;
 	}
 
-	public	AchievementSettings GetPrevious (AchievementSettings a)
+	public	AchievementSettings GetPrevious (AchievementSettings achievement)
 	{
-		if (a.achiID - 1 >= 0) {
-			return achievementSettings [a.achiID - 1];
+		if (achievement.achiID - 1 >= 0) {
+			return achievementSettings [achievement.achiID - 1];
 		}
 		return null;
 	}

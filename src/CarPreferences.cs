@@ -19,7 +19,7 @@ public class CarPreferences : MonoBehaviour
 	{
 		get
 		{
-			return (int)Singleton<GameSettings>.Instance.data.selectedCarIndex;
+			return Singleton<GameSettings>.Instance.data.selectedCarIndex;
 		}
 		set
 		{
@@ -35,14 +35,14 @@ public class CarPreferences : MonoBehaviour
 	
 	public CarSettings[] GetBoughtCars ()
 	{
-		List<CarSettings> outSetting = new List<CarSettings>();
+		List<CarSettings> boughtCars = new List<CarSettings>();
 		for (int i=0; i<carSettings.Count; i++) {
 			if (carSettings[i].state == CarState.bought) {
-				outSetting.Add(carSettings[i]);
+				boughtCars.Add(carSettings[i]);
 			}
 		}
 	
-		return outSetting.ToArray();
+		return boughtCars.ToArray();
 	}
 
 	public int GetCarOrderIndex (int carIndex)
@@ -112,7 +112,7 @@ public class CarPreferences : MonoBehaviour
 	/// </summary>
 	public void CheckAndSetStates ()
 	{
-		bool earlyAccesssCar = true;
+		bool earlyAccessAllowed = true;
 		bool isEarlyCarSetted = false;
 		CarState previousState = CarState.bought;
 		for (int i=0; i<carSettingsCount; i++) {
@@ -124,7 +124,7 @@ public class CarPreferences : MonoBehaviour
 				case CarState.bought:
 					// A locked car only gets a preview directly after a bought car, and only if no
 					// locked or early-access car has appeared earlier.
-					if (carSettings [i].state == CarState.locked && earlyAccesssCar && !isEarlyCarSetted) {
+					if (carSettings [i].state == CarState.locked && earlyAccessAllowed && !isEarlyCarSetted) {
 						if (carSettings [i].state != CarState.earlyAccess) {
 							Singleton<GameSettings>.Instance.SetCarIconNotification (i, carSettings [i].state, CarState.earlyAccess, false);
 						}
@@ -133,10 +133,10 @@ public class CarPreferences : MonoBehaviour
 					}
 					break;
 				case CarState.earlyAccess:
-					earlyAccesssCar = false;
+					earlyAccessAllowed = false;
 					break;
 				case CarState.locked:
-					earlyAccesssCar = false;
+					earlyAccessAllowed = false;
 					break;
 
 				case CarState.unlocked:
@@ -463,15 +463,15 @@ public class CarSaleManager
 		}
 		if ((Singleton<GameSettings>.Instance.data.carSale.rejectedCarsCount + Singleton<GameSettings>.Instance.data.carSale.boughtCarsCount) < 2) {
 			
-			CarPreferences	cp = Singleton<GameSettings>.Instance.CarPreferences;
+			CarPreferences	carPreferences = Singleton<GameSettings>.Instance.CarPreferences;
 			
 			// The first four cars are never put on sale.
-			for (int i = 4; i < cp.carSettingsCount; i++) {
+			for (int i = 4; i < carPreferences.carSettingsCount; i++) {
 				// Picks a car the player cannot afford even at half price, other than the last
 				// offered car. The foundCar check means only the first match is taken.
-				if (cp.carSettings[i].state == CarState.unlocked 
+				if (carPreferences.carSettings[i].state == CarState.unlocked 
             	    && GetCarSalePrice(i) > Singleton<GameSettings>.Instance.data.coins 
-                    && !cp.carSettings[i].rare && !Singleton<GameSettings>.Instance.data.carSale.foundCar
+                    && !carPreferences.carSettings[i].rare && !Singleton<GameSettings>.Instance.data.carSale.foundCar
                     && Singleton<GameSettings>.Instance.data.carSale.carIndex != i) {
 					
 					Singleton<GameSettings>.Instance.data.carSale.foundCar = true;

@@ -52,8 +52,7 @@ public class DailyBonusPreferences : Singleton<DailyBonusPreferences>
 		}
 		for (int i = 0; i < daysTransforms.Length; ++i)
 		{
-			string name = "Day" + (1+i);
-			GameObject go = GameObject.Find(name);
+			GameObject go = GameObject.Find("Day" + (1+i));
 			// Each slot needs a scene object named "Day1", "Day2" and so on, or this throws on a
 			// null reference.
 			daysTransforms[i] = go.transform;

@@ -23,7 +23,7 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 	
 	public int CurrentMeters{
 
-	get { return (int)Singleton<GameSettings>.Instance.data.dailyTask.currentMeters ;}
+	get { return Singleton<GameSettings>.Instance.data.dailyTask.currentMeters ;}
 	set { Singleton<GameSettings>.Instance.data.dailyTask.currentMeters = value; 
 	
 	// Progress is clamped to the target so it never shows more than 100%.
@@ -32,22 +32,22 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 			} }
 	}
 	public int GeneratedMeters {
-	get { return (int)Singleton<GameSettings>.Instance.data.dailyTask.generatedMeters ;}
+	get { return Singleton<GameSettings>.Instance.data.dailyTask.generatedMeters ;}
 	set { Singleton<GameSettings>.Instance.data.dailyTask.generatedMeters = value ;}
 	}
 	
 	public int RewardIndex {
-	get { return (int)Singleton<GameSettings>.Instance.data.dailyTask.rewardIndex ;}
+	get { return Singleton<GameSettings>.Instance.data.dailyTask.rewardIndex ;}
 	set { Singleton<GameSettings>.Instance.data.dailyTask.rewardIndex = value ;}
 	}
 	
-	public DateTime Time {
+	public DateTime NextTaskTime {
 	get { return Singleton<GameSettings>.Instance.data.dailyTask.time; }
 	set { Singleton<GameSettings>.Instance.data.dailyTask.time = value ;}
 	}
 	
 	public TimeSpan RemainingTime {
-	get { return Time - DateTime.UtcNow; }
+	get { return NextTaskTime - DateTime.UtcNow; }
 	}
 	
 	public bool IsAvailable {
@@ -69,14 +69,13 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 	
 	public void CheckTime()
 	{
-		DateTime currentTime = DateTime.UtcNow;
-		int diff = (int) (currentTime - Time).TotalSeconds;
+		int secondsPastDue = (int) (DateTime.UtcNow - NextTaskTime).TotalSeconds;
 		
-		if(diff > 0)
+		if(secondsPastDue > 0)
 		{
 			// A due time already passed is brought to its last waitTime-hour mark but stays passed,
 			// so the task stays available.
-			Time = DateTime.UtcNow.AddSeconds(-(diff % (waitTime * 3600)));
+			NextTaskTime = DateTime.UtcNow.AddSeconds(-(secondsPastDue % (waitTime * 3600)));
 		}
 	}
 	
@@ -136,7 +135,7 @@ public class DailyTaskPreferences : Singleton<DailyTaskPreferences>
 		GenerateNextReward();
 		
 		// Adding waitTime * 60 minutes means waitTime is used as hours here.
-		Time = DateTime.UtcNow.AddMinutes((int)waitTime * 60);
+		NextTaskTime = DateTime.UtcNow.AddMinutes(waitTime * 60);
 	}
 }
 

@@ -78,8 +78,8 @@ public class GameSettings : Singleton<GameSettings> {
 
     void Update() {
         if (data.battery < data.maxBattery) {
-            TimeSpan t = data.batteryRefillTime - DateTime.UtcNow;
-            if (t.TotalSeconds <= 0) {
+            TimeSpan timeToRefill = data.batteryRefillTime - DateTime.UtcNow;
+            if (timeToRefill.TotalSeconds <= 0) {
                 data.battery++;
 
                 if (data.battery < data.maxBattery) {
@@ -167,9 +167,9 @@ public class GameSettings : Singleton<GameSettings> {
             daysToWait = 2;
         }
 
-        DateTime previous = new DateTime(1970, 1, 1).AddSeconds(data.showedNotifPopupTime).AddDays(daysToWait);
+        DateTime nextPopupTime = new DateTime(1970, 1, 1).AddSeconds(data.showedNotifPopupTime).AddDays(daysToWait);
 
-        if (previous < DateTime.UtcNow) {
+        if (nextPopupTime < DateTime.UtcNow) {
             ShowedNotifPopups = false;
         }
         else {
@@ -182,45 +182,45 @@ public class GameSettings : Singleton<GameSettings> {
 
         List<string> notifications = new List<string>();
 
-        int lastAchievement = -1;
+        int nextAchievementIndex = -1;
 
         for (int i = 0; i < Singleton<AchievementsPreferences>.Instance.achievementSettings.Count; i++) {
             if (Singleton<AchievementsPreferences>.Instance.achievementSettings[i].state == AchievementState.locked && Singleton<AchievementsPreferences>.Instance.achievementSettings[i].unlockMeters > (int)Singleton<GameSettings>.Instance.data.totalMetersTraveled) {
-                lastAchievement = i;
+                nextAchievementIndex = i;
                 break;
             }
         }
 
-        if (lastAchievement > -1) {
-            string achievementReward = Singleton<AchievementsPreferences>.Instance.achievementSettings[lastAchievement].GetRewardString();
-            string reach = (Singleton<AchievementsPreferences>.Instance.achievementSettings[lastAchievement].unlockMeters - (int)Singleton<GameSettings>.Instance.data.totalMetersTraveled).ToString();
-            notifications.Add("You're only " + reach + " meters from your destination - " + achievementReward);
+        if (nextAchievementIndex > -1) {
+            string achievementReward = Singleton<AchievementsPreferences>.Instance.achievementSettings[nextAchievementIndex].GetRewardString();
+            string metersLeft = (Singleton<AchievementsPreferences>.Instance.achievementSettings[nextAchievementIndex].unlockMeters - (int)Singleton<GameSettings>.Instance.data.totalMetersTraveled).ToString();
+            notifications.Add("You're only " + metersLeft + " meters from your destination - " + achievementReward);
         }
 
 
 
-        int earlyAccessCarTimer = -1;
-        int carTimer = -1;
+        int earlyAccessCarIndex = -1;
+        int unaffordableCarIndex = -1;
         for (int i = 0; i < Singleton<GameSettings>.Instance.carPreferences.carSettings.Count; i++) {
             CarSettings carSettings = Singleton<GameSettings>.Instance.carPreferences.carSettings[i];
 
             if (carSettings.state == CarState.earlyAccess || carSettings.state == CarState.unlocked) {
                 if (carSettings.state == CarState.earlyAccess && Singleton<GameSettings>.Instance.data.blueprints < carSettings.blueprintPrice) {
-                    earlyAccessCarTimer = i;
+                    earlyAccessCarIndex = i;
                 }
                 else if (Singleton<GameSettings>.Instance.data.coins < Singleton<GameSettings>.instance.carPreferences.carSettings[i].coinPrice) {
-                    carTimer = i;
+                    unaffordableCarIndex = i;
                 }
             }
         }
 
-        if (earlyAccessCarTimer > -1) {
-            string blueprintsLeft = (Singleton<GameSettings>.Instance.carPreferences.carSettings[earlyAccessCarTimer].blueprintPrice - (int)Singleton<GameSettings>.Instance.data.blueprints).ToString();
+        if (earlyAccessCarIndex > -1) {
+            string blueprintsLeft = (Singleton<GameSettings>.Instance.carPreferences.carSettings[earlyAccessCarIndex].blueprintPrice - (int)Singleton<GameSettings>.Instance.data.blueprints).ToString();
             notifications.Add("If you get " + blueprintsLeft + " more blueprints, you'll unlock a new ride!");
         }
 
-        if (carTimer > -1) {
-            string coinsLeft = (Singleton<GameSettings>.instance.carPreferences.carSettings[carTimer].coinPrice - (int)Singleton<GameSettings>.Instance.data.coins).ToString();
+        if (unaffordableCarIndex > -1) {
+            string coinsLeft = (Singleton<GameSettings>.instance.carPreferences.carSettings[unaffordableCarIndex].coinPrice - (int)Singleton<GameSettings>.Instance.data.coins).ToString();
             notifications.Add("Just " + coinsLeft + " more coins to get that new car that will change everything!");
         }
 
@@ -234,10 +234,10 @@ public class GameSettings : Singleton<GameSettings> {
 
 
         DailyBonusPreferences dailyPreferences = Singleton<DailyBonusPreferences>.Instance;
-        DailyBonusPreferences.DailyBonusData data = dailyPreferences.GetRewardData(dailyPreferences.currentDay);
+        DailyBonusPreferences.DailyBonusData dailyReward = dailyPreferences.GetRewardData(dailyPreferences.currentDay);
 
         string dailyRewardString = string.Empty;
-        switch (data.reward) {
+        switch (dailyReward.reward) {
             case Rewards.FreeCar:
                 dailyRewardString = "A splashy new ride magically unlocked today. Check it out";
                 break;
@@ -248,24 +248,23 @@ public class GameSettings : Singleton<GameSettings> {
                 dailyRewardString = "Grab your pocket money to enjoy the day!";
                 break;
             case Rewards.PercentualCoinBonus:
-                dailyRewardString = "What a lovely day! " + (int)data.value + "% coin bonus every round.";
+                dailyRewardString = "What a lovely day! " + (int)dailyReward.value + "% coin bonus every round.";
                 break;
             case Rewards.Blueprint:
                 dailyRewardString = "Out of the blue, free blueprint for you.";
                 break;
         }
 
-        int lastTakenBonus = dailyPreferences.lastDayTaken / 86400;
         DateTime actualTime = DateTime.UtcNow;
         double localSeconds = (actualTime - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds;
         double lastLocalSecondForDay = (actualTime.Date.AddDays(1).AddHours(10) - new DateTime(1970, 1, 1).ToLocalTime()).TotalSeconds;
 
         int timeForNotificationInMins = (int)(lastLocalSecondForDay - localSeconds) / 60;
 
-        bool battery0 = Singleton<GameSettings>.Instance.data.battery == 0;
+        bool batteryEmpty = Singleton<GameSettings>.Instance.data.battery == 0;
         string batteryString = "You got the power! Battery fully charged.";
-        TimeSpan t = Singleton<GameSettings>.Instance.data.batteryRefillTime - DateTime.UtcNow;
-        int timeForBattryNotification = ((Singleton<GameSettings>.Instance.data.maxBattery - Singleton<GameSettings>.Instance.data.battery - 1) * GameSettings.BATTERY_REFILL_TIME + (int)t.TotalMinutes) + 1;
+        TimeSpan timeToRefill = Singleton<GameSettings>.Instance.data.batteryRefillTime - DateTime.UtcNow;
+        int timeForBatteryNotificationInMins = ((Singleton<GameSettings>.Instance.data.maxBattery - Singleton<GameSettings>.Instance.data.battery - 1) * GameSettings.BATTERY_REFILL_TIME + (int)timeToRefill.TotalMinutes) + 1;
 
 
         int id = 0;
@@ -274,8 +273,8 @@ public class GameSettings : Singleton<GameSettings> {
             Notifications.ScheduleLocalNotificationAndroid(id++, timeForNotificationInMins, "Splash Cars", dailyRewardString, new Color32(1, 1, 1, 1), true, true, true);
 
         if (Singleton<GameSettings>.Instance.UnlimitedBatteries == false)
-            if (battery0) {
-                Notifications.ScheduleLocalNotificationAndroid(id++, timeForBattryNotification, "Splash Cars", batteryString, new Color32(1, 1, 1, 1), true, true, true);
+            if (batteryEmpty) {
+                Notifications.ScheduleLocalNotificationAndroid(id++, timeForBatteryNotificationInMins, "Splash Cars", batteryString, new Color32(1, 1, 1, 1), true, true, true);
             }
 
         for (int i = 0; i < notifications.Count; i++) {
@@ -308,64 +307,64 @@ public class GameSettings : Singleton<GameSettings> {
     public int GetIntValue(string stringKey, bool hasDefaultValue = false, string defaultValue = "0") {
         AESKrypto krypto = new AESKrypto();
 
-        int helper = 0;
+        int result = 0;
         if (hasDefaultValue) {
             string loadedString = PlayerPrefs.GetString(krypto.Encrypt(stringKey), defaultValue);
             if (loadedString.Equals(defaultValue)) {
-                int.TryParse(defaultValue, out helper);
+                int.TryParse(defaultValue, out result);
             }
             else {
-                int.TryParse(krypto.Decrypt(loadedString), out helper);
+                int.TryParse(krypto.Decrypt(loadedString), out result);
 
             }
         }
         else {
-            int.TryParse(krypto.Decrypt(PlayerPrefs.GetString(krypto.Encrypt(stringKey))), out helper);
+            int.TryParse(krypto.Decrypt(PlayerPrefs.GetString(krypto.Encrypt(stringKey))), out result);
         }
 
-        return helper;
+        return result;
     }
 
     public bool GetBoolValue(string stringKey, bool hasDefaultValue = false, string defaultValue = "0") {
         AESKrypto krypto = new AESKrypto();
 
-        bool helper = false;
+        bool result = false;
         if (hasDefaultValue) {
             string loadedString = PlayerPrefs.GetString(krypto.Encrypt(stringKey), defaultValue);
             if (loadedString.Equals(defaultValue)) {
-                bool.TryParse(defaultValue, out helper);
+                bool.TryParse(defaultValue, out result);
             }
             else {
-                bool.TryParse(krypto.Decrypt(loadedString), out helper);
+                bool.TryParse(krypto.Decrypt(loadedString), out result);
 
             }
         }
         else {
-            bool.TryParse(krypto.Decrypt(PlayerPrefs.GetString(krypto.Encrypt(stringKey))), out helper);
+            bool.TryParse(krypto.Decrypt(PlayerPrefs.GetString(krypto.Encrypt(stringKey))), out result);
         }
 
-        return helper;
+        return result;
     }
 
     public float GetFloatValue(string stringKey, bool hasDefaultValue = false, string defaultValue = "0") {
         AESKrypto krypto = new AESKrypto();
 
-        float helper = 0;
+        float result = 0;
         if (hasDefaultValue) {
             string loadedString = PlayerPrefs.GetString(krypto.Encrypt(stringKey), defaultValue);
             if (loadedString.Equals(defaultValue)) {
-                float.TryParse(defaultValue, out helper);
+                float.TryParse(defaultValue, out result);
             }
             else {
-                float.TryParse(krypto.Decrypt(loadedString), out helper);
+                float.TryParse(krypto.Decrypt(loadedString), out result);
 
             }
         }
         else {
-            float.TryParse(krypto.Decrypt(PlayerPrefs.GetString(krypto.Encrypt(stringKey))), out helper);
+            float.TryParse(krypto.Decrypt(PlayerPrefs.GetString(krypto.Encrypt(stringKey))), out result);
         }
 
-        return helper;
+        return result;
 
     }
 
@@ -486,13 +485,12 @@ public class GameSettings : Singleton<GameSettings> {
     }
 
     public void CheckBattery() {
-        DateTime actualTime = DateTime.UtcNow;
 
-        int battery = (int)(actualTime - data.batteryRefillTime).TotalSeconds;
+        int secondsSinceRefillDue = (int)(DateTime.UtcNow - data.batteryRefillTime).TotalSeconds;
 
-        if (battery > 0) {
-            AddBattery((battery + (BATTERY_REFILL_TIME * 60)) / (BATTERY_REFILL_TIME * 60));
-            data.batteryRefillTime = DateTime.UtcNow.AddSeconds((BATTERY_REFILL_TIME * 60) - (battery % (BATTERY_REFILL_TIME * 60)));
+        if (secondsSinceRefillDue > 0) {
+            AddBattery((secondsSinceRefillDue + (BATTERY_REFILL_TIME * 60)) / (BATTERY_REFILL_TIME * 60));
+            data.batteryRefillTime = DateTime.UtcNow.AddSeconds((BATTERY_REFILL_TIME * 60) - (secondsSinceRefillDue % (BATTERY_REFILL_TIME * 60)));
         }
 
 
@@ -504,9 +502,9 @@ public class GameSettings : Singleton<GameSettings> {
 
     public void UseBattery() {
         if (data.battery > 0) {
-            TimeSpan t = data.batteryRefillTime - DateTime.UtcNow;
+            TimeSpan timeToRefill = data.batteryRefillTime - DateTime.UtcNow;
 
-            if (t.TotalSeconds <= 0 || data.battery == data.maxBattery) {
+            if (timeToRefill.TotalSeconds <= 0 || data.battery == data.maxBattery) {
                 data.batteryRefillTime = DateTime.UtcNow.AddMinutes(BATTERY_REFILL_TIME);
             }
             data.battery--;
@@ -540,7 +538,7 @@ public class GameSettings : Singleton<GameSettings> {
         }
     }
 
-    public void EnergyReffil() {
+    public void EnergyRefill() {
         data.battery = data.maxBattery;
         data.batteryRefillTime = DateTime.UtcNow;
     }
@@ -553,9 +551,9 @@ public class GameSettings : Singleton<GameSettings> {
                 Singleton<UiManagerMenu>.Instance.uiMainBar.UpdateCoins(true, true);
             }
             else if (Singleton<UiLoader>.Instance.sceneLoaded == SceneType.Game) {
-                GUIGame ggui = FindObjectOfType(typeof(GUIGame)) as GUIGame;
-                if (ggui != null)
-                    ggui.uiMainBar.UpdateCoins(true, true);
+                GUIGame guiGame = FindObjectOfType(typeof(GUIGame)) as GUIGame;
+                if (guiGame != null)
+                    guiGame.uiMainBar.UpdateCoins(true, true);
             }
             return true;
         }
@@ -570,9 +568,9 @@ public class GameSettings : Singleton<GameSettings> {
                 Singleton<UiManagerMenu>.Instance.uiMainBar.UpdateBlueprints(true, true);
             }
             else if (Singleton<UiLoader>.Instance.sceneLoaded == SceneType.Game) {
-                GUIGame ggui = FindObjectOfType(typeof(GUIGame)) as GUIGame;
-                if (ggui != null)
-                    ggui.uiMainBar.UpdateBlueprints(true, true);
+                GUIGame guiGame = FindObjectOfType(typeof(GUIGame)) as GUIGame;
+                if (guiGame != null)
+                    guiGame.uiMainBar.UpdateBlueprints(true, true);
             }
             return true;
         }
@@ -612,7 +610,7 @@ public class GameSettings : Singleton<GameSettings> {
                         break;
 
                     case Rewards.EnergyRefill:
-                        EnergyReffil();
+                        EnergyRefill();
                         break;
 
                     case Rewards.FreeCar:

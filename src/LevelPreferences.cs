@@ -111,12 +111,12 @@ public class LevelSettings {
 
     public List<PowerUpType> GetAllowedPowerUps() {
         List<PowerUpType> allowedPowerUps = new List<PowerUpType>();
-        List<PowerUpType> forbiden = new List<PowerUpType>(forbiddenPowerUps);
+        List<PowerUpType> forbidden = new List<PowerUpType>(forbiddenPowerUps);
 
-        // Only power-up indices 0 to 7 are considered; a type numbered 8 or higher is never
-        // offered.
-        for (int i = 0; i < 8; i++) {
-            if (forbiden.Contains((PowerUpType)i))
+        // Only power-up indices below PowerUpType.Count (0 to 7) are considered; Count and anything
+        // higher are never offered.
+        for (int i = 0; i < (int)PowerUpType.Count; i++) {
+            if (forbidden.Contains((PowerUpType)i))
                 continue;
 
             if (Singleton<PowerUpManager>.Instance.IsPowerUpUnlocked((PowerUpType)i) == false)

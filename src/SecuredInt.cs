@@ -7,14 +7,14 @@ using System;
 [Serializable]
 public struct SecuredInt
 {
-	static readonly Random keys = new Random();
+	static readonly Random keyGenerator = new Random();
 
 	public int hidden;
 	public int key;
 
 	public SecuredInt(int value)
 	{
-		key = keys.Next(int.MinValue, int.MaxValue);
+		key = keyGenerator.Next(int.MinValue, int.MaxValue);
 		hidden = value ^ key;
 	}
 

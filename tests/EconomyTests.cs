@@ -81,7 +81,7 @@ public class EconomyTests
 		gs.IncreaseBatteryCapacity(4);
 		Assert.Equal(13, (int)gs.data.maxBattery);
 		Assert.Equal("4 / 13", Bar("ButtonBattery/BatteryValue"));
-		gs.EnergyReffil();
+		gs.EnergyRefill();
 		Assert.Equal(13, (int)gs.data.battery);
 	}
 
