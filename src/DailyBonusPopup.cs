@@ -33,23 +33,23 @@ public class DailyBonusPopup : PopupTemplate
         
         for (int i = 0; i < dayTexts.Length; i++)
         {
-            string suffix = string.Empty;
+            string label = string.Empty;
             // The slot at currentDay - dayShift is today and the next slot is tomorrow; every
             // other slot shows a numbered label.
             if (i == 0 + (currentDay - dayShift))
             {
-                suffix = "TODAY";
+                label = "TODAY";
             }
             else if (i == 1 + (currentDay - dayShift))
             {
-                suffix = "TOMORROW";
+                label = "TOMORROW";
             }
             else
             {
                 // In justLooking mode the numbering is lowered by one.
-                suffix = baseDayText + (i + 1 + gs.DailyBonusPreferences.GetDayShift() - (Singleton<DailyBonusPreferences>.Instance.justLooking ? 1 : 0));
+                label = baseDayText + (i + 1 + gs.DailyBonusPreferences.GetDayShift() - (Singleton<DailyBonusPreferences>.Instance.justLooking ? 1 : 0));
             }
-            dayTexts[i].text = suffix;
+            dayTexts[i].text = label;
 
             // Only a claimable visit animates today's slot, and it is stored so AcceptReward and
             // HideBigPicture can stop or reverse it.

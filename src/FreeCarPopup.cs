@@ -15,10 +15,8 @@ public class FreeCarPopup : PopupTemplate
         base.Show();
 
         // The car shown is the one recorded in gotFreeCarLevel10CarIndex.
-        CarPreferences carPreferences = Singleton<GameSettings>.Instance.CarPreferences;
-
-        CarSettings cs = carPreferences.carSettings[Singleton<GameSettings>.Instance.data.gotFreeCarLevel10CarIndex];
-        carImage.sprite = cs.uiSprite;
+        CarSettings carSettings = Singleton<GameSettings>.Instance.CarPreferences.carSettings[Singleton<GameSettings>.Instance.data.gotFreeCarLevel10CarIndex];
+        carImage.sprite = carSettings.uiSprite;
 
         PlayCarLightAnimation();
     }

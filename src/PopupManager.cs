@@ -169,10 +169,10 @@ public class PopupManager : Singleton<PopupManager>
                 break;
             }
 
-            Color c = popupBackground.color;
-            c.a = 0.7f * actualPopup.MyRectTransform.localScale.x;
+            Color color = popupBackground.color;
+            color.a = 0.7f * actualPopup.MyRectTransform.localScale.x;
 
-            popupBackground.color = c;
+            popupBackground.color = color;
             yield return new WaitForSeconds(Time.deltaTime);
         }
     }
@@ -180,8 +180,7 @@ public class PopupManager : Singleton<PopupManager>
 
     public void ShowSimplePopup(string _title, string _text)
     {
-        PopupData data = new PopupData(PopupType.Simple, _title, _text);
-        popupPool.Add(data);
+        popupPool.Add(new PopupData(PopupType.Simple, _title, _text));
     }
 
     /// <summary>
@@ -189,11 +188,11 @@ public class PopupManager : Singleton<PopupManager>
     /// </summary>
     public void ShowDailyBonusPopup()
     {
-        bool available = false;
+        bool alreadyQueued = false;
 
         if (actualPopup is DailyBonusPopup)
         {
-            available = true;
+            alreadyQueued = true;
         }
         else
         {
@@ -201,13 +200,13 @@ public class PopupManager : Singleton<PopupManager>
             {
                 if (popupPool[i].popupType == PopupType.DailyBonus)
                 {
-                    available = true;
+                    alreadyQueued = true;
                     break;
                 }
             }
         }
 
-        if (!available)
+        if (!alreadyQueued)
         {
             popupPool.Add(new PopupData(PopupType.DailyBonus));
         }
@@ -236,7 +235,7 @@ public class PopupManager : Singleton<PopupManager>
         popupPool.Add(new PopupData(PopupType.RateApp));
     }
 
-    public void ShopUnlockItemPopup(int carIndex, int blueprints)
+    public void ShowUnlockItemPopup(int carIndex, int blueprints)
     {
         popupPool.Add(new PopupData(PopupType.UnlockItem, carIndex, blueprints));
     }
@@ -261,9 +260,9 @@ public class PopupManager : Singleton<PopupManager>
         popupPool.Add(new PopupData(PopupType.iCloud));
     }
 
-    public void TryClearActualPopup(PopupTemplate p)
+    public void TryClearActualPopup(PopupTemplate popup)
     {
-        if (p == actualPopup)
+        if (popup == actualPopup)
         {
             actualPopup = null;
         }

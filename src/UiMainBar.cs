@@ -49,10 +49,9 @@ public class UiMainBar : MonoBehaviour
 		{
 			if(buttonHome != null && buttonBack != null)
 			{
-				UiManagerMenu manager = Singleton<UiManagerMenu>.Instance;
 				// After leaving the lobby into a store, Back returns to the lobby; otherwise Home
 				// leads to the main menu.
-				if(manager.IsPreviousScreenLobby)
+				if(Singleton<UiManagerMenu>.Instance.IsPreviousScreenLobby)
 				{
 					buttonHome.SetActive(false);
 					buttonBack.SetActive(true);
@@ -230,9 +229,9 @@ public class UiMainBar : MonoBehaviour
 	{
 		SetBattery((int)Singleton<GameSettings>.Instance.data.battery, (int)Singleton<GameSettings>.Instance.data.maxBattery);
 	}
-	void SetBattery(int actual, int max)
+	void SetBattery(int current, int max)
 	{
-		batteryValue.text = actual + " / " + max;
+		batteryValue.text = current + " / " + max;
 	}
 
 	public void SetBatteryTextColor(float duration, Color color)
@@ -441,22 +440,22 @@ public class UiMainBar : MonoBehaviour
 	IEnumerator IE_ShowUnlimitedBatPopUp()
 	{
 		showUnlimitedPopUp = true;
-		var w = new WaitForEndOfFrame();
-		// speed 1 fades in, -1 fades out; at 3 alpha per second each fade takes about a third of a
+		var waitForEndOfFrame = new WaitForEndOfFrame();
+		// fadeDirection 1 fades in, -1 fades out; at 3 alpha per second each fade takes about a third of a
 		// second, with a 1 second hold at full.
-		int speed = 1;
+		int fadeDirection = 1;
 		while(true)
 		{
-			if(speed == 1)
+			if(fadeDirection == 1)
 			{
 				unlimitedBattPopUp.alpha += Time.deltaTime * 3f;
 				if(unlimitedBattPopUp.alpha >= 1)
 				{
-					speed = -1;
+					fadeDirection = -1;
 					yield return new WaitForSeconds(1f);
 				}
 			}
-			else if(speed == -1)
+			else if(fadeDirection == -1)
 			{
 				unlimitedBattPopUp.alpha -= Time.deltaTime * 3f;
 				if(unlimitedBattPopUp.alpha <= 0)
@@ -465,7 +464,7 @@ public class UiMainBar : MonoBehaviour
 					break;
 				}
 			}
-			yield return w;
+			yield return waitForEndOfFrame;
 		}
 	}
 }

@@ -58,7 +58,7 @@ public class UiManagerMenu : Singleton<UiManagerMenu>
 
 	float exitTimer = 0f;
 	bool requestExit = false;
-	RectTransform rt;
+	RectTransform rectTransform;
 
 	void Awake()
 	{
@@ -383,8 +383,8 @@ public class UiManagerMenu : Singleton<UiManagerMenu>
 	//Screen AspectRatio
 	void DetectScreenAspectRatio()
 	{
-		rt = GetComponent<RectTransform>();
-		float ratio = rt.rect.width / rt.rect.height;
+		rectTransform = GetComponent<RectTransform>();
+		float ratio = rectTransform.rect.width / rectTransform.rect.height;
 		// Ranges are width/height bands: e.g. 1920x1080 gives 1.78, 16:9; 1024x768 gives 1.33,
 		// 4:3.
 		if(ratio >= 1.45f && ratio <= 1.55f)
@@ -406,13 +406,13 @@ public class UiManagerMenu : Singleton<UiManagerMenu>
 	}
 
     /// <summary>
-    /// Valid only after Awake has run DetectScreenAspectRatio, which sets rt.
+    /// Valid only after Awake has run DetectScreenAspectRatio, which sets rectTransform.
     /// </summary>
     public Rect CanvasRect
     {
         get
 		{
-			return rt.rect;
+			return rectTransform.rect;
 		}
     }
 }

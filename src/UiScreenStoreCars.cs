@@ -134,7 +134,7 @@ public class UiScreenStoreCars : UiScreen
 		if(gs.data.blueprints >= car.blueprintPrice)
 		{
 			Singleton<MusicManager>.Instance.PlayOneShotSound(MusicManager.SoundType.Click);
-			Singleton<PopupManager>.Instance.ShopUnlockItemPopup(carIndex, car.blueprintPrice);
+			Singleton<PopupManager>.Instance.ShowUnlockItemPopup(carIndex, car.blueprintPrice);
 		}
 		else
 		{
