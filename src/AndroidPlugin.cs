@@ -9,7 +9,7 @@ using MiniJSON;
 /// </summary>
 public class AndroidPlugin : MonoBehaviour {
 	
-	private AsyncOperation asyncLoadGameGui;
+	private AsyncOperation loaderSceneLoad;
 	
 	private static string TAG = "BrarozoServices: ";
 
@@ -49,15 +49,15 @@ public class AndroidPlugin : MonoBehaviour {
 	}
 	
 	void loadGame() {
-		StartCoroutine(MyWait());
+		StartCoroutine(LoadLoaderScene());
 	}
 	
-	IEnumerator MyWait()
+	IEnumerator LoadLoaderScene()
 	{
 		// Additive loading keeps this scene and this object alive alongside the Loader scene.
 		// "Loader" must be in the build's scene list.
-		asyncLoadGameGui = Application.LoadLevelAdditiveAsync("Loader");
-		yield return asyncLoadGameGui;
+		loaderSceneLoad = Application.LoadLevelAdditiveAsync("Loader");
+		yield return loaderSceneLoad;
 	}
 	#endregion
 
@@ -99,12 +99,12 @@ public class AndroidPlugin : MonoBehaviour {
 		Dictionary<string, object> dict = AndroidTools.dataFromJson(data);
 		object text = null;
 		object onOk = null;
-		string t = string.Empty;
-		string k = string.Empty;
+		string popupText = string.Empty;
+		string onOkValue = string.Empty;
 		dict.TryGetValue("text", out text);
 		dict.TryGetValue("onOk", out onOk);
-		t = text.ToString();
-		k = onOk.ToString();
+		popupText = text.ToString();
+		onOkValue = onOk.ToString();
 	}
 
 	public void OnMessage(string message)
@@ -164,8 +164,8 @@ public class AndroidPlugin : MonoBehaviour {
         JNIclass.CallStatic("_sendGift");
     }
 	
-	public static void unlockAch(string achiev, float per) {
-		JNIclass.CallStatic("_unockAch", achiev, per);
+	public static void unlockAch(string achievementId, float percent) {
+		JNIclass.CallStatic("_unockAch", achievementId, percent);
 	}
 	
 	public static void updateLeaderboard(int score, string name) {
@@ -237,8 +237,7 @@ public class AndroidPlugin : MonoBehaviour {
 	public static void logAnalyticsEvent(string type, Dictionary<string, object> data) {
 		// The dictionary is sent as one JSON string, so the native side receives a string, not a
 		// map.
-		string serializedData = AndroidTools.dataToJson(data);
-		JNIclass.CallStatic("_logAnalyticsEvent", type, serializedData);
+		JNIclass.CallStatic("_logAnalyticsEvent", type, AndroidTools.dataToJson(data));
 	}
 	
 	public static void showInterstitial() {

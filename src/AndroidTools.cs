@@ -8,14 +8,12 @@ public class AndroidTools {
 
     #region JSON SERIALIZATION
     public static string dataToJson(Dictionary<string, object> data){
-        string serializedData = Json.Serialize(data);
-        return serializedData;
+        return Json.Serialize(data);
     }
 
     public static Dictionary<string, object> dataFromJson(string json){
         // The direct cast throws InvalidCastException when the JSON's top level is not an object.
-        Dictionary<string, object> dict = (Dictionary<string, object>)Json.Deserialize(json);
-        return dict;
+        return (Dictionary<string, object>)Json.Deserialize(json);
     }
     #endregion
 }
